@@ -1,0 +1,7 @@
+namespace PelnoZa.VO
+{
+    public class AgencyTagJson : JsonData
+    {
+        public AgencyTagVO result { get; set; }
+    }
+}
