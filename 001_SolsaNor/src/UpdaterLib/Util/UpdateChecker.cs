@@ -22,7 +22,7 @@ namespace UpdaterLib.Util
         public static UpdateInfo GetUpdateInfo()
         {
             UpdateInfo info = new UpdateInfo();
-            info.WebRootURL = UpdaterConfig.UPDATER_WEB_URL.TrimEnd('/');
+            info.WebRootURL = WebRoot;
             foreach (XElement dataSetElement in Load().Root.Elements("dataset"))
             {
                 UpdateDataSet dataSet = new UpdateDataSet();
@@ -49,6 +49,11 @@ namespace UpdaterLib.Util
             return info;
         }
 
+        private static string WebRoot
+        {
+            get { return UpdaterConfig.UPDATER_WEB_URL.TrimEnd('/'); }
+        }
+
         private static FileSet NewFileSet(string action)
         {
             switch (action)
@@ -65,7 +70,7 @@ namespace UpdaterLib.Util
         private static XDocument Load()
         {
             using (WebClient client = new WebClient())
-            using (MemoryStream stream = new MemoryStream(client.DownloadData(UpdaterConfig.UPDATER_WEB_URL.TrimEnd('/') + "/update.xml")))
+            using (MemoryStream stream = new MemoryStream(client.DownloadData(WebRoot + "/update.xml")))
             {
                 return XDocument.Load(stream);
             }
