@@ -1,6 +1,6 @@
 using log4net;
 using RestSharp;
-using RestSharp.Deserializers;
+using RestSharp.Serialization.Json;
 using PelnoZa.Log;
 using PelnoZa.RESTful;
 using PelnoZa.Util;
@@ -42,7 +42,7 @@ namespace PelnoZa.Management
 
         public static void Save()
         {
-            var ser = new RestSharp.Serializers.JsonSerializer();
+            var ser = new RestSharp.Serialization.Json.JsonSerializer();
             string content = ser.Serialize(ApartInfoManager.apartInfos);
             PelnoZa.Properties.Settings.Default.ApartInfo = content;
 

@@ -1,4 +1,4 @@
-using RestSharp.Deserializers;
+using RestSharp.Serialization.Json;
 using RestSharp.Serializers;
 using System.Collections.Generic;
 using System.Windows.Controls;

@@ -1,6 +1,5 @@
 using log4net;
-using Microsoft.Practices.ServiceLocation;
-using RestSharp.Deserializers;
+using RestSharp.Serialization.Json;
 using RestSharp.Serializers;
 using PelnoZa.Log;
 using PelnoZa.Util;
@@ -116,7 +115,7 @@ namespace PelnoZa.Management
 
         public static void Save()
         {
-            var ser = new RestSharp.Serializers.JsonSerializer();
+            var ser = new RestSharp.Serialization.Json.JsonSerializer();
             string content = ser.Serialize(ListColumnOrders);
             PelnoZa.Properties.Settings.Default.ListViewInfo = content;
             PelnoZa.Properties.Settings.Default.Save();

@@ -1,4 +1,4 @@
-using RestSharp.Deserializers;
+using RestSharp.Serialization.Json;
 using System.Collections.Generic;
 using PelnoZa.Log;
 using PelnoZa.RESTful;
@@ -52,7 +52,7 @@ namespace PelnoZa.Management
         /// </summary>
         public void Save(List<MemoVO> smsList)
         {
-            var json = new RestSharp.Serializers.JsonSerializer();
+            var json = new RestSharp.Serialization.Json.JsonSerializer();
             var cont = json.Serialize(smsList);
             Properties.Settings.Default.MemoInfo = cont;
         }

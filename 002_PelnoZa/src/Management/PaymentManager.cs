@@ -3,7 +3,6 @@ using PelnoZa.VO;
 using PelnoZa.RESTful;
 using RestSharp;
 using System.Windows;
-using PelnoZa.IO;
 using PelnoZa.Log;
 
 namespace PelnoZa.Management

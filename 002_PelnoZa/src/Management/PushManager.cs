@@ -1,6 +1,6 @@
 using log4net;
 using RestSharp;
-using RestSharp.Deserializers;
+using RestSharp.Serialization.Json;
 using PelnoZa.Log;
 using PelnoZa.VO;
 

@@ -1,5 +1,4 @@
 using log4net;
-using Microsoft.Practices.ServiceLocation;
 using RestSharp.Deserializers;
 using PelnoZa.Log;
 using PelnoZa.RESTful;

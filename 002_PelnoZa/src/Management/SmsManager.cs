@@ -1,6 +1,6 @@
 using log4net;
 using RestSharp;
-using RestSharp.Deserializers;
+using RestSharp.Serialization.Json;
 using RestSharp.Serializers;
 using System;
 using System.Collections.Generic;

@@ -21,7 +21,7 @@ namespace PelnoZa.RESTful {
         public static RestRequest FindLocations(string searchText)
         {
             // encode the search text
-            string encodedQuery = RestSharp.Extensions.MonoHttp.HttpUtility.UrlEncode(searchText);
+            string encodedQuery = System.Web.HttpUtility.UrlEncode(searchText);
             
             // find location details
             string requestUrl = string.Format("Locations?q={0}&key={1}", encodedQuery, key);

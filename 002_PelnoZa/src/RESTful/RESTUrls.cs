@@ -5,7 +5,7 @@ namespace PelnoZa.RESTful
         public static readonly bool IS_SSL = false;
 
         private static readonly string HTTP = IS_SSL ? "https://" : "http://";
-        private static readonly string BASE_URL = HTTP + "api.service-host.example";
+        private static readonly string BASE_URL = HTTP + Properties.Settings.Default.ServiceHost;
         private static int REST_PORT = IS_SSL ? 9191 : 9090;
         private static string REST = "/api/rest/";
 
@@ -23,6 +23,8 @@ namespace PelnoZa.RESTful
 
         public static int PHP_REST_PORT = 8080;
         public static readonly string PHP_REST_URL_BASE
-            = HTTP + "api.service-host.example:" + PHP_REST_PORT;
+            = BASE_URL + ":" + PHP_REST_PORT;
+
+        public static readonly string DATE_FORMAT = "yyyy-MM-dd HH:mm:ss";
     }
 }

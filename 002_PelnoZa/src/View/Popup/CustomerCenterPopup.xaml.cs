@@ -2,10 +2,8 @@ using System;
 using System.Linq.Expressions;
 using System.Windows;
 using System.Windows.Controls;
-using PelnoZa.Environments;
 using GalaSoft.MvvmLight;
 using PelnoZa.Management;
-using PelnoZa.Common;
 using PelnoZa.VO;
 
 namespace PelnoZa.View.Popup

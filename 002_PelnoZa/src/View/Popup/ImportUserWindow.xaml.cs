@@ -18,14 +18,9 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Threading;
 using PelnoZa.Management;
-using PelnoZa.Object;
 using PelnoZa.Util;
-using PelnoZa.Util.ConfigurationUtil;
-using PelnoZa.View.Host.LeftHostPeriodListView;
-using PelnoZa.View.Host.LeftHostWorkerListView;
 using PelnoZa.ViewModel;
 using PelnoZa.VO;
-using PelnoZa.WCFClient;
 
 namespace PelnoZa.View.Popup
 {

@@ -2,11 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 using PelnoZa.ViewModel;
-using PelnoZa.Map;
-using PelnoZa.View.Windows;
 
-using PelnoZa.Repository;
-using PelnoZa.UserControls;
 using GalaSoft.MvvmLight;
 
 namespace PelnoZa.View.Popup {

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using PelnoZa.Management;
 using PelnoZa.VO;
-using PelnoZa.Common;
 using DevExpress.Xpf.Core;
 using PelnoZa.View.ViewModel;
 using System.Windows.Media;

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Threading;
-using PelnoZa.Const;
 using PelnoZa.Management;
 using PelnoZa.View.UserControls.SubControls;
 using PelnoZa.ViewModel;

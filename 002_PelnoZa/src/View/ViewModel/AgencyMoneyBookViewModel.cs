@@ -4,7 +4,6 @@ using System.Windows.Input;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using PelnoZa.Log;
-using PelnoZa.Pref;
 using System.Windows.Controls;
 using PelnoZa.VO;
 

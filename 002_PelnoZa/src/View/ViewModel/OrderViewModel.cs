@@ -2,7 +2,6 @@ using System.Windows;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using PelnoZa.Log;
-using PelnoZa.Pref;
 using System.Windows.Controls;
 using PelnoZa.VO;
 

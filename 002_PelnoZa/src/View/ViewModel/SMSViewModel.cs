@@ -4,7 +4,6 @@ using System.Windows.Input;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using PelnoZa.Log;
-using PelnoZa.Pref;
 using PelnoZa.VO;
 
 namespace PelnoZa.View.ViewModel {

@@ -1,13 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using PelnoZa.Model;
-using PelnoZa.Model.Tools;
-using PelnoZa.Model.STO;
-using PelnoZa.Model.VO;
 using PelnoZa.ViewModel;
 using DevExpress.Xpf.Editors;
-using DevExpress.Xpf.Grid;
 
 namespace PelnoZa.View.UserControls.SubControls
 {

@@ -10,7 +10,6 @@ using System.Windows.Data;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
-using MdiChild;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using PelnoZa.VO;

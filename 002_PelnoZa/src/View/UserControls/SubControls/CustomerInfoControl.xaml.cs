@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
-using PelnoZa.Printer;
 using PelnoZa.View.Converters;
 using PelnoZa.View.Popup;
 using PelnoZa.View.ViewModel;

@@ -14,14 +14,10 @@ using System.Windows.Threading;
 using PelnoZa.View.Popup;
 using PelnoZa.View.Popup.UserControls;
 using System.Collections.Specialized;
-using PelnoZa.View.Dialog;
 using System.ComponentModel;
 using PelnoZa.VO;
 using PelnoZa.View.UserControls.ModuleControls.Video;
-using Accord.Video.DirectShow;
-using Accord.Video.FFMPEG;
 using PelnoZa.View.UserControls.SubControls.HomeControls;
-using PelnoZa.View.UserControls.SubControls.BaseControls;
 using System.Threading;
 using PelnoZa.View.UserControls;
 

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using PelnoZa.Management;
 using PelnoZa.View.ViewModel;
-using PelnoZa.Message;
 using PelnoZa.View.Popup;
 using PelnoZa.VO;
 

@@ -12,7 +12,6 @@ using PelnoZa.Management;
 using PelnoZa.View.Popup;
 using PelnoZa.View.ViewModel;
 using PelnoZa.VO;
-using PelnoZa.View.Base;
 using System.Windows.Controls.Primitives;
 using System.Threading;
 using System.Runtime.CompilerServices;

@@ -9,8 +9,6 @@ using PelnoZa.Log;
 using PelnoZa.ViewModel;
 using PelnoZa.Management;
 using System.Collections.Specialized;
-using PelnoZa.Interface;
-using PelnoZa.MParser;
 using System.Windows.Interop;
 using System.Windows.Controls.Primitives;
 

@@ -4,12 +4,10 @@ using System.Windows;
 using System.Windows.Controls;
 using PelnoZa.Log;
 using PelnoZa.Management;
-using PelnoZa.MParser;
 
 using Excel;
 using PelnoZa.Util;
 using PelnoZa.ViewModel;
-using PelnoZa.Interface;
 
 namespace PelnoZa.View.UserControls.SubControls
 {

@@ -10,7 +10,6 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using Microsoft.Win32;
-using Microsoft.Practices.ServiceLocation;
 using PelnoZa;
 using PelnoZa.Log;
 using PelnoZa.Management;
