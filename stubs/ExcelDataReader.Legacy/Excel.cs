@@ -64,9 +64,12 @@ namespace Excel
                             header = false;
                             continue;
                         }
-                        object[] values = new object[reader.FieldCount];
-                        reader.GetValues(values);
-                        table.Rows.Add(values);
+                        DataRow row = table.NewRow();
+                        for (int i = 0; i < reader.FieldCount; i++)
+                        {
+                            row[i] = reader.GetValue(i) ?? DBNull.Value;
+                        }
+                        table.Rows.Add(row);
                     }
                 } while (reader.NextResult());
                 return ds;
