@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -40,6 +41,10 @@ namespace ServiceHost
             new ProductApi(this);
             new BoardApi(this);
             new MessageApi(this);
+            new OrderApi(this);
+            new PaymentApi(this);
+            new MoneyBookApi(this);
+            new StatisticsApi(this);
         }
 
         /// <summary>
@@ -189,15 +194,31 @@ namespace ServiceHost
     }
 
     /// <summary>
-    /// JSON as the client writes and reads it: RestSharp's serializer and deserializer.
+    /// JSON as the client writes and reads it: RestSharp's serializer and deserializer. Dates go
+    /// out as local "yyyy-MM-dd HH:mm:ss", as the client's requests say; RestSharp's own writer
+    /// would send them in UTC, which the client would show as they are.
     /// </summary>
     public static class Json
     {
         private static readonly JsonSerializer serializer = new JsonSerializer();
+        private static readonly LocalDates strategy = new LocalDates();
+
+        private class LocalDates : PocoJsonSerializerStrategy
+        {
+            protected override bool TrySerializeKnownTypes(object input, out object output)
+            {
+                if (input is DateTime)
+                {
+                    output = Store.Local((DateTime)input).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+                    return true;
+                }
+                return base.TrySerializeKnownTypes(input, out output);
+            }
+        }
 
         public static string Write(object value)
         {
-            return serializer.Serialize(value);
+            return SimpleJson.SerializeObject(value, strategy);
         }
 
         public static T Read<T>(string json)

@@ -1,14 +1,19 @@
 // Part of the service host stand-in (see Program.cs): SMS (…/api/rest/rstf4w/my_send_sms) and app
-// push (:8080/send_push_message.php). Nothing is sent; each message is written to the console.
+// push (:8080/send_push_message.php). Nothing is sent; each message is written to the console, and
+// each SMS kept with its receiver.
 using System;
+using System.Collections.Generic;
 using PelnoZa.VO;
 
 namespace ServiceHost
 {
     public class MessageApi
     {
+        private readonly Store store;
+
         public MessageApi(Host host)
         {
+            store = host.Store;
             host.Add("POST", "rstf4w/my_send_sms", SendSms);
             host.Add("POST", "/send_push_message.php", SendPush);
         }
@@ -16,6 +21,7 @@ namespace ServiceHost
         private object SendSms(Call call)
         {
             Console.WriteLine("SMS from {0} to {1}: {2}", call["senderPhoneNumber"], call["receiverPhoneNumber"], call["smsContent"]);
+            store.SentSms.Add(new KeyValuePair<string, string>(call["receiverPhoneNumber"], call["smsContent"]));
             return Json.Result(!string.IsNullOrEmpty(call["receiverPhoneNumber"]));
         }
 

@@ -1,6 +1,7 @@
 // Part of the service host stand-in (see Program.cs): all it holds, in memory, in the client's VO types.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using PelnoZa.VO;
 
@@ -30,6 +31,26 @@ namespace ServiceHost
         /// receipt searches and the product counts read it.
         /// </summary>
         public List<OrderOrderDetailsVO> Orders = new List<OrderOrderDetailsVO>();
+        public int LastOrderSn;
+        public int LastItemIdx;
+        /// <summary>
+        /// The last receipt number given out, per agency.
+        /// </summary>
+        public Dictionary<int, int> ReceiptNos = new Dictionary<int, int>();
+        /// <summary>
+        /// Pickup requests: at most one per customer, agency and pickup day.
+        /// </summary>
+        public List<CollectCallVO> CollectCalls = new List<CollectCallVO>();
+        public List<PaymentRequestVO> PaymentRequests = new List<PaymentRequestVO>();
+        public List<PaymentResultVO> PaymentResults = new List<PaymentResultVO>();
+        public List<PointLogVO> PointLogs = new List<PointLogVO>();
+        public List<AgencyMoneyBookVO> MoneyBook = new List<AgencyMoneyBookVO>();
+        public int LastMoneyBookIdx;
+        public List<AgencyCostTypeVO> CostTypes = new List<AgencyCostTypeVO>();
+        /// <summary>
+        /// The SMS the client asked to send: receiver and text.
+        /// </summary>
+        public List<KeyValuePair<string, string>> SentSms = new List<KeyValuePair<string, string>>();
 
         public class Seed
         {
@@ -107,6 +128,46 @@ namespace ServiceHost
             card.totalPayAmount = orders.Sum(o => o.paid ?? 0);
             card.totalUsePoint = orders.Sum(o => o.usePoint ?? 0);
             return card;
+        }
+
+        public OrderOrderDetailsVO Order(int? agencyId, int? sn)
+        {
+            return Orders.Find(o => o.agencyId == agencyId && o.sn == sn);
+        }
+
+        /// <summary>
+        /// The order as the client reads it: a copy with its customer embedded as the agency sees it.
+        /// </summary>
+        public OrderOrderDetailsVO Full(OrderOrderDetailsVO order)
+        {
+            OrderOrderDetailsVO copy = Json.Copy(order);
+            PointVO point = Point(order.agencyId ?? 0, order.userId);
+            copy.member = point != null ? Card(point) : Member(order.userId);
+            return copy;
+        }
+
+        /// <summary>
+        /// What is left to pay: the items and their extra charges less what was paid in money and in points.
+        /// </summary>
+        public static void Recount(OrderVO order)
+        {
+            order.unpayTotamt = (order.totamt ?? 0) + (order.totAddpc ?? 0) - (order.paid ?? 0) - (order.usePoint ?? 0);
+        }
+
+        /// <summary>
+        /// The client sends its dates in UTC; days are counted in local time.
+        /// </summary>
+        public static DateTime Local(DateTime date)
+        {
+            return date.Kind == DateTimeKind.Utc ? date.ToLocalTime() : date;
+        }
+
+        /// <summary>
+        /// Whether the date lies in the year, month or day written as "yyyy", "yyyy-MM" or "yyyy-MM-dd".
+        /// </summary>
+        public static bool In(DateTime? date, string period)
+        {
+            return date != null && Local(date.Value).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture).StartsWith(period ?? "");
         }
 
         /// <summary>

@@ -1,0 +1,127 @@
+// Part of the service host stand-in (see Program.cs): the statistics API (…/api/rest/stat) and the
+// present condition API (…/api/rest/presentCondition), worked out from the stored orders, pickup
+// requests and payments.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using PelnoZa.VO;
+
+namespace ServiceHost
+{
+    public class StatisticsApi
+    {
+        private readonly Store store;
+
+        public StatisticsApi(Host host)
+        {
+            store = host.Store;
+            host.Add("POST", "stat/agency/dates", Days);
+            host.Add("POST", "stat/agency/date", Day);
+            host.Add("GET", "stat/agency/{agencyId}/now/state/{date}", DayByPath);
+            host.Add("POST", "stat/agency/date/products", Products);
+            host.Add("POST", "stat/agency/date/result", PaymentResults);
+            host.Add("GET", "presentCondition/category", Categories);
+        }
+
+        /// <summary>
+        /// The day's figures: orders taken (their amounts and extra charges, those still unpaid),
+        /// orders delivered, pickups and deliveries due, and the money taken (payments out of the
+        /// prepaid balance aside).
+        /// </summary>
+        private AgencyStateVO State(int agencyId, DateTime day)
+        {
+            string date = day.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+            List<OrderOrderDetailsVO> orders = store.Orders.FindAll(o => o.agencyId == agencyId);
+            List<OrderOrderDetailsVO> taken = orders.FindAll(o => Store.In(o.frstRegistPnttm, date));
+            int pay = store.PaymentResults.Where(r => r.psitnId == agencyId && r.resultCode == "00" && r.payMethod != PaymentApi.PREPAID && Store.In(r.frstRegisterPnttm, date))
+                .Sum(r => r.toPrice ?? 0);
+            return new AgencyStateVO()
+            {
+                agencyId = agencyId,
+                stateDate = day.Date,
+                orderDate = day.Date,
+                lastUpdtPnttm = DateTime.Now,
+                orderCount = taken.Count,
+                orderAmount = taken.Sum(o => o.totamt ?? 0),
+                addAmount = taken.Sum(o => o.totAddpc ?? 0),
+                unpaidCount = taken.Count(o => o.unpayTotamt > 0),
+                unpaidAmount = taken.Where(o => o.unpayTotamt > 0).Sum(o => o.unpayTotamt.Value),
+                releaseCount = orders.Count(o => o.orderSttus == OrderVO.OrderStatus.DELIVERTYDONE && Store.In(o.completeDt, date)),
+                deliveryCount = orders.Count(o => o.visitAt != "Y" && Store.In(o.dlvHopeDt, date)),
+                pickupCount = orders.Count(o => Store.In(o.collectHopeDt, date)) + store.CollectCalls.Count(c => c.agencyId == agencyId && Store.In(c.collectDate, date)),
+                payAmount = pay,
+                netIncomeAmount = pay
+            };
+        }
+
+        /// <summary>
+        /// The year's ("yyyy") days on which orders were taken or completed or money came in.
+        /// </summary>
+        private object Days(Call call)
+        {
+            int agencyId = call.Int("agencyId");
+            IEnumerable<DateTime?> dates = store.Orders.Where(o => o.agencyId == agencyId).SelectMany(o => new[] { o.frstRegistPnttm, o.completeDt })
+                .Concat(store.PaymentResults.Where(r => r.psitnId == agencyId).Select(r => r.frstRegisterPnttm));
+            List<AgencyStateVO> days = dates.Where(d => Store.In(d, call["searchdate"])).Select(d => Store.Local(d.Value).Date).Distinct().OrderBy(d => d)
+                .Select(d => State(agencyId, d)).ToList();
+            return new AgencyStateVOListJson() { success = true, result = days };
+        }
+
+        private object Day(Call call)
+        {
+            AgencyStateVO sent = call.Json<AgencyStateVO>();
+            return new AgencyStateVOJson() { success = true, result = State(sent.agencyId, Store.Local(sent.stateDate)) };
+        }
+
+        private object DayByPath(Call call)
+        {
+            return new AgencyStateVOJson() { success = true, result = State(call.Int("agencyId"), DateTime.ParseExact(call["date"], "yyyy-MM-dd", CultureInfo.InvariantCulture)) };
+        }
+
+        /// <summary>
+        /// The products taken on the day ("yyyy-MM-dd"): how many, and their prices and extra charges.
+        /// </summary>
+        private object Products(Call call)
+        {
+            int agencyId = call.Int("agencyId");
+            IEnumerable<OrderDetailVO> items = store.Orders.Where(o => o.agencyId == agencyId && Store.In(o.frstRegistPnttm, call["date"])).SelectMany(o => o.orderDetails);
+            List<StatisticsVO> products = items.GroupBy(d => new { d.ctgryCode, d.prdNm }).Select(g => new StatisticsVO()
+            {
+                agencyId = agencyId,
+                category = g.Key.ctgryCode,
+                prdNm = g.Key.prdNm,
+                count = g.Count(),
+                qty = g.Sum(d => d.prdQy ?? 1),
+                prdPc = g.Sum(d => d.prdPc ?? 0),
+                prdAddPc = g.Sum(d => d.prdAddpc ?? 0),
+                total = g.Sum(d => (d.prdPc ?? 0) + (d.prdAddpc ?? 0))
+            }).ToList();
+            return new StatisticsVOListJson() { success = true, result = products };
+        }
+
+        /// <summary>
+        /// The month's ("yyyy-MM") payment results, with the customer's name and number; searchText,
+        /// when given, is looked for in the name and id.
+        /// </summary>
+        private object PaymentResults(Call call)
+        {
+            int agencyId = call.Int("agencyId");
+            string text = call["searchText"] ?? "";
+            List<PaymentResultVO> results = store.PaymentResults.Where(r => r.psitnId == agencyId && Store.In(r.frstRegisterPnttm, call["searchdate"])).Select(r =>
+            {
+                PaymentResultVO result = Json.Copy(r);
+                MemberVO member = store.Member(r.userId) ?? new MemberVO();
+                result.userNm = member.userNm;
+                result.moblphonNo = member.moblphonNo;
+                return result;
+            }).Where(r => (r.userNm ?? "").Contains(text) || (r.userId ?? "").Contains(text)).ToList();
+            return new PaymentResultListJson() { success = true, result = results };
+        }
+
+        private object Categories(Call call)
+        {
+            return new ProductCategoryListJson() { success = true, result = store.Categories };
+        }
+    }
+}
