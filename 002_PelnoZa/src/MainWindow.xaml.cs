@@ -99,7 +99,7 @@ namespace PelnoZa
                    // visible for manual entry.
                    if(Properties.Settings.Default.IsAutoLogin)
                     {
-                        if (UserManager.Instance.LoginCheck(Properties.Settings.Default.ID, Properties.Settings.Default.Password))
+                        if (UserManager.Instance.LoginCheck(Properties.Settings.Default.ID, View.UserControls.LoginControl.UnprotectPassword(Properties.Settings.Default.Password)))
                         {
                             OnLogin(true, UserManager.Instance.MemberInfo);
                         }

@@ -129,7 +129,7 @@ namespace PelnoZa.View.UserControls
         /// Reverses ProtectPassword. When the stored text is not Base64 or will not decrypt, it is
         /// returned as is rather than throwing.
         /// </summary>
-        private static string UnprotectPassword(string stored)
+        internal static string UnprotectPassword(string stored)
         {
             if (string.IsNullOrEmpty(stored))
             {
