@@ -477,10 +477,10 @@ namespace PelnoZa.Management
             payment.agencyId = UserManager.Instance.MemberInfo.agencyId;
             payment.userId = order.userId;
             payment.usePoint = usePoint;
-            // Points earned equal toPrice times SaveRate percent, truncated toward zero. For
+            // Points earned equal toPrice times saveRate percent, truncated toward zero. For
             // example, 10000 at a rate of 3 gives 300, and 999 at 3 gives 29 because 29.97 is cut
             // down.
-            payment.addPoint = (int)((float)(payRes.toPrice ?? 0) * ((float)Properties.Settings.Default.SaveRate/100.0f));
+            payment.addPoint = (int)((float)(payRes.toPrice ?? 0) * ((UserManager.Instance.MemberInfo.saveRate ?? 0)/100.0f));
             payment.pvo = pointLog;
 
             // The order fields change only after the server accepts the payment, so a failed try

@@ -63,15 +63,11 @@ namespace PelnoZa.RESTful
             return request;
 		}
 
-		/// <summary>
-		/// Reads agency.member.userId, so member must be non-null; the other account calls take
-		/// userId directly from the VO.
-		/// </summary>
 		public static RestRequest UpdateAgencyBacnkInfo(AgencyMemberVO agency)
 		{
 			RestRequest request = new RestRequest("agency/bank/update", Method.POST);
 			request.DateFormat = "yyyy-MM-dd HH:mm:ss";
-			request.AddParameter("userId", agency.member.userId);
+			request.AddParameter("userId", agency.userId);
 			request.AddParameter("acnutNm", agency.acnutNm);
 			request.AddParameter("acnutNo", agency.acnutNo);
 			request.AddParameter("acnutDpstr", agency.acnutDpstr);

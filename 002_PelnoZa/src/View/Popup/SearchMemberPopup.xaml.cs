@@ -38,8 +38,7 @@ namespace PelnoZa.View.Popup
         private void AddButton_Click(object sender, RoutedEventArgs e)
 
         {
-            // Closes with true without setting AddNewMember, so callers cannot tell this from a
-            // selection except by SelectedMember being null.
+            AddNewMember = true;
             DialogResult = true;
         }
 
