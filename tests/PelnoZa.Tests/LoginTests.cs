@@ -9,8 +9,8 @@ using Xunit;
 namespace PelnoZa.Tests
 {
     /// <summary>
-    /// Sign-in: UserManager.LoginCheck posts RESTUserAPI.LoginCheck to the service that the
-    /// ServiceHost setting names, here a listener on 127.0.0.1 at the client's REST port.
+    /// Sign-in and the shop's account: UserManager posts RESTUserAPI's requests to the service
+    /// that the ServiceHost setting names, here a listener on 127.0.0.1 at the client's REST port.
     /// </summary>
     public class LoginTests
     {
@@ -57,6 +57,17 @@ namespace PelnoZa.Tests
             Assert.Equal("userId=shop1&password=pw%201%262", body);
             Assert.True(ok);
             Assert.Equal("shop1", UserManager.Instance.MemberInfo.userId);
+        }
+
+        [Fact]
+        public void BankAccountUpdateNamesTheAgency()
+        {
+            bool ok = Serve("{\"success\":true}",
+                () => UserManager.Instance.UpdateAgencyMemberBank("shop1", "KB", "123-45", "Kim"));
+
+            Assert.Equal("/api/rest/user/agency/bank/update", path);
+            Assert.StartsWith("userId=shop1&acnutNm=", body);
+            Assert.True(ok);
         }
 
         [Fact]
