@@ -20,6 +20,11 @@ namespace ServiceHost
             host.Add("POST", "stat/agency/date", Day);
             host.Add("GET", "stat/agency/{agencyId}/now/state/{date}", DayByPath);
             host.Add("POST", "stat/agency/date/products", Products);
+            host.Add("POST", "stat/category", c => Report(c, (day, d) => d.ctgryCode));
+            host.Add("POST", "stat/product", c => Report(c, (day, d) => d.ctgryCode + "/" + d.prdNm));
+            host.Add("POST", "stat/day", c => Report(c, (day, d) => day, true));
+            host.Add("POST", "stat/month", c => Report(c, (day, d) => day.Substring(0, 7), true));
+            host.Add("POST", "stat/year", c => Report(c, (day, d) => day.Substring(0, 4), true));
             host.Add("POST", "stat/agency/date/result", PaymentResults);
             host.Add("GET", "presentCondition/category", Categories);
         }
@@ -80,24 +85,48 @@ namespace ServiceHost
         }
 
         /// <summary>
-        /// The products taken on the day ("yyyy-MM-dd"): how many, and their prices and extra charges.
+        /// The items of the orders taken from start to end ("yyyy-MM-dd", both included), of the
+        /// category unless it is none or "CAT000" (all), grouped by key (of the day taken and the
+        /// item): a row a group, with its first item's category and product, the key as startDate
+        /// for a period, and the figures: item lines, pieces, prices, extra charges and their sum.
+        /// </summary>
+        private StatisticsVOListJson Report(int agencyId, string start, string end, string category, Func<string, OrderDetailVO, string> key, bool period)
+        {
+            var items = store.Orders.Where(o => o.agencyId == agencyId)
+                .Select(o => new { order = o, day = Store.Local(o.frstRegistPnttm.Value).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) })
+                .Where(o => string.CompareOrdinal(o.day, start) >= 0 && string.CompareOrdinal(o.day, end) <= 0)
+                .SelectMany(o => o.order.orderDetails.Where(d => category == null || category == "CAT000" || d.ctgryCode == category).Select(d => new { o.day, item = d }));
+            List<StatisticsVO> rows = items.GroupBy(i => key(i.day, i.item)).OrderBy(g => g.Key).Select(g => new StatisticsVO()
+            {
+                agencyId = agencyId,
+                category = g.First().item.ctgryCode,
+                prdNm = g.First().item.prdNm,
+                startDate = period ? g.Key : null,
+                count = g.Count(),
+                qty = g.Sum(i => i.item.prdQy ?? 1),
+                prdPc = g.Sum(i => i.item.prdPc ?? 0),
+                prdAddPc = g.Sum(i => i.item.prdAddpc ?? 0),
+                total = g.Sum(i => (i.item.prdPc ?? 0) + (i.item.prdAddpc ?? 0))
+            }).ToList();
+            return new StatisticsVOListJson() { success = true, result = rows };
+        }
+
+        /// <summary>
+        /// The statistics screen's reports: by category, by product (of a category), and by day,
+        /// month and year.
+        /// </summary>
+        private StatisticsVOListJson Report(Call call, Func<string, OrderDetailVO, string> key, bool period = false)
+        {
+            StatisticsVO sent = call.Json<StatisticsVO>();
+            return Report(sent.agencyId, sent.startDate, sent.endDate, sent.category, key, period);
+        }
+
+        /// <summary>
+        /// The products taken on the day ("yyyy-MM-dd").
         /// </summary>
         private object Products(Call call)
         {
-            int agencyId = call.Int("agencyId");
-            IEnumerable<OrderDetailVO> items = store.Orders.Where(o => o.agencyId == agencyId && Store.In(o.frstRegistPnttm, call["date"])).SelectMany(o => o.orderDetails);
-            List<StatisticsVO> products = items.GroupBy(d => new { d.ctgryCode, d.prdNm }).Select(g => new StatisticsVO()
-            {
-                agencyId = agencyId,
-                category = g.Key.ctgryCode,
-                prdNm = g.Key.prdNm,
-                count = g.Count(),
-                qty = g.Sum(d => d.prdQy ?? 1),
-                prdPc = g.Sum(d => d.prdPc ?? 0),
-                prdAddPc = g.Sum(d => d.prdAddpc ?? 0),
-                total = g.Sum(d => (d.prdPc ?? 0) + (d.prdAddpc ?? 0))
-            }).ToList();
-            return new StatisticsVOListJson() { success = true, result = products };
+            return Report(call.Int("agencyId"), call["date"], call["date"], null, (day, d) => d.ctgryCode + "/" + d.prdNm, false);
         }
 
         /// <summary>
