@@ -351,12 +351,18 @@ namespace ServiceHost
             return Json.Result(true);
         }
 
+        /// <summary>
+        /// The delivery date, and whether the customer fetches the order instead (visitAt "Y").
+        /// </summary>
         private object SetDeliveryDate(Call call)
         {
             OrderVO sent = call.Json<OrderVO>();
             OrderOrderDetailsVO order = store.Orders.Find(o => o.sn == sent.sn);
             if (order != null)
+            {
                 order.dlvHopeDt = sent.dlvHopeDt;
+                order.visitAt = sent.visitAt ?? order.visitAt;
+            }
             return Json.Result(order != null);
         }
 
