@@ -250,6 +250,8 @@ namespace ServiceHost
             order.orderYN = "Y";
             order.paid = 0;
             order.usePoint = 0;
+            // Its items are new, also those copied from another order (an AS order).
+            (order.orderDetails ?? new List<OrderDetailVO>()).ForEach(d => d.idx = 0);
             Items(order);
             store.Orders.Add(order);
             return new OrderOrderDetailsJson() { success = true, result = store.Full(order), message = store.OrdersOf(order.agencyId.Value, order.userId).Count.ToString() };
