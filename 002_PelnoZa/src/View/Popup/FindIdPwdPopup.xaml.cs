@@ -54,7 +54,7 @@ namespace PelnoZa.View.Popup
             this.CNumber = this.cnumberText.Text;
             this.PhoneNumber = this.phoneNumberText.Text;
 
-            AgencyManageVO result = UserManager.Instance.FindAgencyPassword(this.AgencyId, this.CNumber, this.PhoneNumber);
+            string result = UserManager.Instance.FindAgencyPassword(this.AgencyId, this.CNumber, this.PhoneNumber);
 
             if (result == null)
             {

@@ -179,10 +179,11 @@ namespace PelnoZa.View.Popup
                 paymentForOrder.sn = unpay.orderSn;
                 paymentForOrder.userId = unpay.userId;
                 paymentForOrder.agencyId = unpay.agencyId;
+                paymentForOrder.purchaseType = metaInfo.IsCard ? "CARD" : "CASH";
 
                 int paymentPrice = unpay.productPrice + unpay.addPrice - unpay.payPrice - unpay.usePoint;
                 
-                PaymentManager.Instance.InsertPaymentInfo(paymentForOrder, paymentPrice, 0);
+                PaymentManager.Instance.InsertPaymentInfo(paymentForOrder, paymentPrice, 0, true, null);
             }
 
             // An extra amount above zero is booked as a new order already marked delivered, and a
@@ -200,7 +201,7 @@ namespace PelnoZa.View.Popup
                 inputOrder.orderSttus = "DELIVERTYDONE";
                 
                 if (OrderManager.Instance.AddOrder(inputOrder, out Inserted, out sysOrderSn))
-                    PaymentManager.Instance.InsertPaymentInfo(Inserted, metaInfo.ExtraUnpayTotalAmount, 0);
+                    PaymentManager.Instance.InsertPaymentInfo(Inserted, metaInfo.ExtraUnpayTotalAmount, 0, true, null);
             }
         }
     }

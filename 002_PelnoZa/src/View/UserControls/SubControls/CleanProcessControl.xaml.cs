@@ -880,7 +880,7 @@ namespace PelnoZa.View.UserControls.SubControls
         {
             if (selectedOrder != null)
             {
-                ReceiptPrintPopup popup = new ReceiptPrintPopup(selectedOrder.Order, 0);
+                ReceiptPrintPopup popup = new ReceiptPrintPopup(selectedOrder.Order, 0, false, 0, false);
                 popup.Owner = Window.GetWindow(this);
                 popup.ShowDialog();
             }
@@ -892,25 +892,25 @@ namespace PelnoZa.View.UserControls.SubControls
 
         private void ShowSMSSendPopup()
         {
-            List<string> phoneNumList = new List<string>();
+            List<MemberViewModel> phoneNumList = new List<MemberViewModel>();
 
             foreach (OrderOrderDetailsViewModel item in items)
             {
                 if (item.IsChecked == true)
                 {
-                    phoneNumList.Add(item.Order.member.userId);
+                    phoneNumList.Add(new MemberViewModel() { Member = item.Order.member });
                 }
             }
 
             // When nothing is checked, the row selected in the in-progress list is used.
             if (phoneNumList.Count == 0 && MemberOrderList.SelectedItem != null)
             {
-                phoneNumList.Add((MemberOrderList.SelectedItem as OrderOrderDetailsViewModel).Order.member.userId);
+                phoneNumList.Add(new MemberViewModel() { Member = (MemberOrderList.SelectedItem as OrderOrderDetailsViewModel).Order.member });
             }
 
             if (phoneNumList.Count > 0)
             {
-                SendSMSPopup p = new SendSMSPopup(phoneNumList);
+                SendSMSPopup_New p = new SendSMSPopup_New(phoneNumList);
                 p.Owner = Window.GetWindow(this);
                 p.ShowDialog();
             }
@@ -1231,7 +1231,7 @@ namespace PelnoZa.View.UserControls.SubControls
                 return;
             }
 
-            AddOrderPopup popup = new AddOrderPopup(me.Order);
+            AddOrderPopup popup = new AddOrderPopup(me.Order, false);
             popup.Owner = Window.GetWindow(this);
             popup.ShowDialog();
             SearchData();

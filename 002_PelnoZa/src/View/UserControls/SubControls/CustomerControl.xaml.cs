@@ -1190,7 +1190,7 @@ namespace PelnoZa.View.UserControls.SubControls
             // other value falls through to the not-selected message.
             if (CustomerInfoControl.setTarget != null && CustomerInfoControl.setTarget.Member.smsYn.Equals("Y"))
             {
-                new SendSMSPopup(new List<string>() { CustomerInfoControl.setTarget.Member.userId })
+                new SendSMSPopup_New(new List<MemberViewModel>() { new MemberViewModel() { Member = CustomerInfoControl.setTarget.Member } })
                 {
                     Owner = Window.GetWindow(this)
                 }.ShowDialog();
