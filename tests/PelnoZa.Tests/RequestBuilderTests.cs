@@ -1,0 +1,26 @@
+using System.Linq;
+using PelnoZa.RESTful;
+using RestSharp;
+using Xunit;
+
+namespace PelnoZa.Tests
+{
+    /// <summary>
+    /// The REST builders: the path under the service that the ServiceHost setting names, the verb and
+    /// the parameters of the sign-in request.
+    /// </summary>
+    [Collection("ServiceHost")]
+    public class RequestBuilderTests
+    {
+        [Fact]
+        public void LoginPostsTheCredentialsAsFormFieldsUnderTheUserService()
+        {
+            RestRequest request = RESTUserAPI.LoginCheck("shop1", "pw 1&2");
+
+            Assert.Equal(Method.POST, request.Method);
+            Assert.Equal("http://127.0.0.1:9090/api/rest/user/login", new RestClient(RESTUserAPI.BASE).BuildUri(request).ToString());
+            Assert.Equal(new[] { "userId=shop1", "password=pw 1&2" },
+                request.Parameters.Where(p => p.Type == ParameterType.GetOrPost).Select(p => p.Name + "=" + p.Value));
+        }
+    }
+}
