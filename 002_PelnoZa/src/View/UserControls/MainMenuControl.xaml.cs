@@ -65,6 +65,7 @@ namespace PelnoZa.View.UserControls
             customerMenuButton.Tag = MenuID.CUSTOMER_MENU;
             presentconditionMenuButton.Tag = MenuID.PRESENT_CONDITION_MENU;
             outAndSubMenuButton.Tag = MenuID.OUT_AND_SUB_MENU;
+            statisticsMenuButton.Tag = MenuID.STATISTICS_MENU;
             MoneyBookMenuButton.Tag = MenuID.MONEYBOOK_MENU;
             boardMenuButton.Tag = MenuID.BOARD_MENU;
             settingMenuButton.Tag = MenuID.SETTING_MENU;
@@ -118,6 +119,11 @@ namespace PelnoZa.View.UserControls
                         menuItemControl = outAndSubMenuButton;
                         break;
                     }
+                case MenuID.STATISTICS_MENU:
+                    {
+                        menuItemControl = statisticsMenuButton;
+                        break;
+                    }
                 case MenuID.MONEYBOOK_MENU:
                     {
                         menuItemControl = MoneyBookMenuButton;
@@ -140,7 +146,7 @@ namespace PelnoZa.View.UserControls
                     }
 
             }
-            // An ID with no case, such as EXIT_MENU or STATISTICS_MENU, leaves menuItemControl
+            // An ID with no case, such as EXIT_MENU or SOURCING_MENU, leaves menuItemControl
             // null and throws here.
             menuItemControl.IsChecked = true;
             // Reselecting the current menu only re-checks it and raises no events.
