@@ -48,9 +48,14 @@ namespace PelnoZa.Management
 
         /// <summary>
         /// Holds the order-entry popups that are still open. Items are compared by reference on
-        /// removal, so the same popup instance must be passed to add and remove.
+        /// removal, so the same popup instance must be passed to add and remove. The list lives in
+        /// a nested class rather than in a field of OrderManager, so that OrderManager loads where
+        /// WPF is absent (its popups are Windows); Instance is the only OrderManager made.
         /// </summary>
-        ObservableCollection<AddOrderPopup> pendingOrders = new ObservableCollection<AddOrderPopup>();
+        static class PendingOrderList
+        {
+            internal static readonly ObservableCollection<AddOrderPopup> Items = new ObservableCollection<AddOrderPopup>();
+        }
 
         #region Properties
         /// <summary>
@@ -60,20 +65,20 @@ namespace PelnoZa.Management
         {
             get
             {
-                return this.pendingOrders;
+                return PendingOrderList.Items;
             }
         }
 
 
         public void AddPendingOrder(AddOrderPopup orderPopup)
         {
-            this.pendingOrders.Add(orderPopup);
+            PendingOrderList.Items.Add(orderPopup);
         }
 
         public void RemovePendingOrder(AddOrderPopup orderPopup)
         {
             // Removing a popup that is not in the list does nothing.
-            this.pendingOrders.Remove(orderPopup);
+            PendingOrderList.Items.Remove(orderPopup);
         }
         #endregion
 
