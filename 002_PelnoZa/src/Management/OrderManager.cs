@@ -859,16 +859,15 @@ namespace PelnoZa.Management
             {
                 template = SmsManager.SMS_CLEANINGDONE_NOT_PAID;
             }
-            // This argument order differs from the accept message. Here {4} is totamt, {5} is the
-            // receipt number and {6} is orderTotamt, so templates cannot be swapped between the
-            // two methods.
+            // As in the accept message, {4} is the receipt number and {5} is totamt, where the
+            // templates print them; {6} is orderTotamt.
             content = string.Format(template,
                             UserManager.Instance.MemberInfo.agencyNm,   // 0 대리점이름
                             order.member.userNm,                          // 1 회원이름 
                             order.orderDetails.Count,                    // 2 품목개수
                             DateTime.Now.ToString("yyyy.MM.dd HH:mm"),  // 3 현재시간
-                            order.totamt,                               // 4 미납금액
-                            order.receiptNo,                            // 5 인수증번호
+                            order.receiptNo,                            // 4 인수증번호
+                            order.totamt,                               // 5 미납금액
                             order.orderTotamt                           // 6 주문금액
                             );
 
