@@ -141,7 +141,7 @@ namespace ServiceHost
                     collectHopeDt = c.collectDate,
                     orderYN = "N",
                     orderDetails = new List<OrderDetailVO>(),
-                    member = store.Point(agencyId, c.userId) != null ? store.Card(store.Point(agencyId, c.userId)) : store.Member(c.userId)
+                    member = store.Customer(agencyId, c.userId)
                 });
             return ByMember(Of(call).Where(o => Store.In(o.collectHopeDt, call["date"])).Select(store.Full).Concat(calls));
         }

@@ -136,13 +136,21 @@ namespace ServiceHost
         }
 
         /// <summary>
-        /// The order as the client reads it: a copy with its customer embedded as the agency sees it.
+        /// The customer as the agency sees it (its card), or the shared record when it isn't the agency's.
+        /// </summary>
+        public MemberVO Customer(int? agencyId, string userId)
+        {
+            PointVO point = Point(agencyId ?? 0, userId);
+            return point != null ? Card(point) : Member(userId);
+        }
+
+        /// <summary>
+        /// The order as the client reads it: a copy with its customer embedded.
         /// </summary>
         public OrderOrderDetailsVO Full(OrderOrderDetailsVO order)
         {
             OrderOrderDetailsVO copy = Json.Copy(order);
-            PointVO point = Point(order.agencyId ?? 0, order.userId);
-            copy.member = point != null ? Card(point) : Member(order.userId);
+            copy.member = Customer(order.agencyId, order.userId);
             return copy;
         }
 
