@@ -1890,6 +1890,7 @@ namespace PelnoZa.View.UserControls.SubControls
                     currentFocusedListView = CollectList;
 
                     HomeBottomRefreshList.Visibility = Visibility.Visible;
+                    HomeBottomCollectDone.Visibility = Visibility.Visible;
 
 
                     DetailListExpandButton.Visibility = Visibility.Visible;
