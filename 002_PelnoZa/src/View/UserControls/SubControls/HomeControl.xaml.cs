@@ -1151,7 +1151,7 @@ namespace PelnoZa.View.UserControls.SubControls
             }
             else if ( sender == RColUnpaid )
             {
-                field = "Order.unPaid";
+                field = "Order.unpayTotamt";
             }
             else if ( sender == RColStatusDone )
             {
@@ -1221,7 +1221,7 @@ namespace PelnoZa.View.UserControls.SubControls
             }
             else if ( sender == DColUnpaid )
             {
-                field = "Order.unPaid";
+                field = "Order.unpayTotamt";
             }
             else if ( sender == DColPaidSttus )
             {
@@ -1311,7 +1311,7 @@ namespace PelnoZa.View.UserControls.SubControls
             }
             else if ( sender == ColUnpaid )
             {
-                field = "Order.unPaid";
+                field = "Order.unpayTotamt";
             }
             else if ( sender == ColNameDone )
             {
