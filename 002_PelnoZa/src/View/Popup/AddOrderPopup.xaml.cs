@@ -81,6 +81,7 @@ namespace PelnoZa.View.Popup
 
             this.order = order;
             this.order.collectDate = DateTime.Now;
+            this.AgencyMemo.Text = order.storeMemo;
 
             if (order.sn == null || this.isASMode == true)
             {
