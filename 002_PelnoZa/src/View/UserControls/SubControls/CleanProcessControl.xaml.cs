@@ -85,8 +85,8 @@ namespace PelnoZa.View.UserControls.SubControls
             OpenPendingOrderButton.DataContext = OrderManager.Instance;
 
             // Each grid's first two columns (the check box and "No") are fixed, so only the rest
-            // are counted against the saved column settings. With 11, 11 and 13 columns that is 9
-            // + 9 + 11 = 29 entries; if the stored count differs, the settings are rebuilt from
+            // are counted against the saved column settings. With 12, 12 and 13 columns that is 10
+            // + 10 + 11 = 31 entries; if the stored count differs, the settings are rebuilt from
             // the three lists before they are applied.
             if (ColumnManger.Instance.GetColumnInfos().Count != (OrderGridView.Columns.Count - 2) + (OrderDoneGridView.Columns.Count - 2) + (OrderDetailGridView.Columns.Count - 2))
             {
@@ -157,8 +157,8 @@ namespace PelnoZa.View.UserControls.SubControls
                 }
                 else if (data.ColumnType == 1) //세탁완료
                 {
-                    // IDs for the done list continue after the in-progress list's 9 configurable
-                    // columns. For example, ColumnID 9 becomes 9 - 9 + 2 = 2, the done list's
+                    // IDs for the done list continue after the in-progress list's 10 configurable
+                    // columns. For example, ColumnID 10 becomes 10 - 10 + 2 = 2, the done list's
                     // first configurable column.
                     col = data.ColumnID - (OrderGridView.Columns.Count - 2) + 2;
 
@@ -183,8 +183,8 @@ namespace PelnoZa.View.UserControls.SubControls
                 }
                 else if (data.ColumnType == 2) //상세주문목록
                 {
-                    // Detail IDs come after both order lists (9 + 9 = 18). For example, ColumnID
-                    // 18 becomes 18 - 18 + 2 = 2.
+                    // Detail IDs come after both order lists (10 + 10 = 20). For example, ColumnID
+                    // 20 becomes 20 - 20 + 2 = 2.
                     col = data.ColumnID - (OrderGridView.Columns.Count - 2 + (OrderDoneGridView.Columns.Count - 2)) + 2;
 
                     if (countOrderDetailList != null)
