@@ -1,6 +1,7 @@
 // Part of the service host stand-in (see Program.cs): the payment API (…/api/rest/payment): a payment
 // in one step (request and result, the order's paid amount, the prepaid balance, the points and their
-// log) and today's takings; and from the user API the points of an order.
+// log), an order's payment request and result, and today's takings; and from the user API the points
+// of an order.
 using System;
 using System.Linq;
 using PelnoZa.VO;
@@ -21,6 +22,8 @@ namespace ServiceHost
             store = host.Store;
             host.Add("POST", "payment/agency/add/payment", AddPayment);
             host.Add("GET", "payment/agency/{agencyId}/today_total_amount", TodayTotal);
+            host.Add("GET", "payment/agency/payment/request", PaymentRequest);
+            host.Add("GET", "payment/agency/payment/result", PaymentResult);
             host.Add("GET", "user/agency/{agencyId}/user/point/order/{orderSn}", OrderPoints);
         }
 
@@ -84,6 +87,37 @@ namespace ServiceHost
             int total = store.PaymentResults.Where(r => r.psitnId == agencyId && r.resultCode == "00" && r.payMethod != PREPAID && Store.In(r.frstRegisterPnttm, DateTime.Now.ToString("yyyy-MM-dd")))
                 .Sum(r => r.toPrice ?? 0);
             return new CountInfoJson() { success = true, result = new CountInfoVO() { title = "TODAY_TOTAL_AMOUNT", count = total } };
+        }
+
+        /// <summary>
+        /// The last payment request of the order (psitnId, orderSn); none (a null result) where it has none.
+        /// </summary>
+        private object PaymentRequest(Call call)
+        {
+            PaymentRequestVO request = LastRequest(call);
+            return new PaymentRequestJson() { success = request != null, result = request };
+        }
+
+        /// <summary>
+        /// The result of that request (the same steId), carrying the request's order number and total
+        /// as the client reads them (priceTotal); none where the order has no payment.
+        /// </summary>
+        private object PaymentResult(Call call)
+        {
+            PaymentRequestVO request = LastRequest(call);
+            PaymentResultVO result = request == null ? null : store.PaymentResults.FindLast(r => r.steId == request.steId);
+            if (result != null)
+            {
+                result = Json.Copy(result);
+                result.orderSn = request.orderSn;
+                result.priceTotal = request.priceTotal;
+            }
+            return new PaymentResultJson() { success = result != null, result = result };
+        }
+
+        private PaymentRequestVO LastRequest(Call call)
+        {
+            return store.PaymentRequests.FindLast(r => r.psitnId == call.Int("psitnId") && r.orderSn == call.Int("orderSn"));
         }
 
         private object OrderPoints(Call call)

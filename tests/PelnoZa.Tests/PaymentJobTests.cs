@@ -82,6 +82,23 @@ namespace PelnoZa.Tests
         }
 
         [Fact]
+        public void PaidOrderGivesItsPaymentRequestAndResultAndAnUnpaidOneNone()
+        {
+            OrderOrderDetailsVO paid = OrderJobTests.Take("01030300004", Status.CLEANING, 11000);
+            OrderOrderDetailsVO unpaid = OrderJobTests.Take("01030300005", Status.CLEANING, 6000);
+            PaymentVO payment = Payment(paid, 11000, 0, 0);
+            Assert.True(Payments.TotalPaymentProcess(payment));
+
+            // The order window takes a stored request and a result of the same total as already paid.
+            PaymentRequestVO request = Payments.GetPaymentRequest(Agency, paid.sn.Value);
+            PaymentResultVO result = Payments.GetPaymentResult(Agency, paid.sn.Value);
+            Assert.Equal(new object[] { payment.req.steId, paid.sn, 11000 }, new object[] { request.steId, request.orderSn, request.priceTotal });
+            Assert.Equal(new object[] { payment.res.setleId, "00", paid.sn, 11000 }, new object[] { result.setleId, result.resultCode, result.orderSn, result.priceTotal });
+            Assert.Null(Payments.GetPaymentRequest(Agency, unpaid.sn.Value));
+            Assert.Null(Payments.GetPaymentResult(Agency, unpaid.sn.Value));
+        }
+
+        [Fact]
         public void CustomerUnpaidOrdersAreListedForTheUnpaidPopup()
         {
             OrderOrderDetailsVO order = OrderJobTests.Take("01030300003", Status.CLEANING, 9000);

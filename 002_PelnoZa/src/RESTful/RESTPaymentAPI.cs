@@ -52,8 +52,7 @@ namespace PelnoZa.RESTful
 
         #region GetPaymentRequest
         /// <summary>
-        /// A GET carrying a JSON body. Whether the body is transmitted on a GET depends on
-        /// RestSharp and the server.
+        /// The order's key (psitnId, orderSn) goes as GET parameters, i.e. in the query string.
         /// </summary>
         public static RestRequest GetPaymentRequest(PaymentRequestVO payRequest)
         {
@@ -61,7 +60,8 @@ namespace PelnoZa.RESTful
                 DateFormat = RESTUrls.DATE_FORMAT
             };
 
-            request.AddJsonBody(payRequest);
+            request.AddParameter("psitnId", payRequest.psitnId);
+            request.AddParameter("orderSn", payRequest.orderSn);
             return request;
         }
         #endregion 
@@ -73,7 +73,8 @@ namespace PelnoZa.RESTful
                 DateFormat = RESTUrls.DATE_FORMAT
             };
 
-            request.AddJsonBody(payRequest);
+            request.AddParameter("psitnId", payRequest.psitnId);
+            request.AddParameter("orderSn", payRequest.orderSn);
             return request;
         }
         #endregion 
