@@ -47,6 +47,23 @@ namespace PelnoZa.Tests
         }
 
         [Fact]
+        public void SavedCleaningDoneMessageIsSentWithTheCustomersName()
+        {
+            string saved = Properties.Settings.Default.CleaningCompleteMessage;
+            Properties.Settings.Default.CleaningCompleteMessage = "#{이름}님, 세탁이 끝났습니다.";
+            try
+            {
+                OrderManager.Instance.SendCleaningDoneMessage(Order("01050500007", 0));
+            }
+            finally
+            {
+                Properties.Settings.Default.CleaningCompleteMessage = saved;
+            }
+
+            Assert.Equal("이문자님, 세탁이 끝났습니다.", SentTo("01050500007"));
+        }
+
+        [Fact]
         public void DeliveredMessageSaysPaidInFullOrWhatIsOwed()
         {
             OrderManager.Instance.SendCompleteOrderMessageToClient(new List<OrderOrderDetailsVO>() { Order("01050500003", 0), Order("01050500004", 5000) });

@@ -870,6 +870,9 @@ namespace PelnoZa.Management
                             order.totamt,                               // 5 미납금액
                             order.orderTotamt                           // 6 주문금액
                             );
+            // A cleaning-done message saved on the settings screen takes the fixed templates' place.
+            if (!string.IsNullOrWhiteSpace(PelnoZa.Properties.Settings.Default.CleaningCompleteMessage))
+                content = PelnoZa.Properties.Settings.Default.CleaningCompleteMessage;
 
             // The named tokens are replaced after string.Format has run, so they must not look
             // like {n} placeholders or Format would treat them first. The date here uses dashes,
