@@ -362,6 +362,8 @@ namespace PelnoZa.View.UserControls.SubControls
                 // Each Set* call posts its work to the UI thread in this order, so the lists and
                 // month totals are filled first, then income, then the previous month's expense.
                 SetMoneyBookList(items);
+                // Posted after the list is summed: TabChange shows the selected tab's new total.
+                synchronizationContext.Post(o => { SelectTab = "L"; TabChange(null, null); }, null);
                 SetAmount(results);
                 SetLastMonthExpenseAmount(lastmonthitems);
                 ShowHideLoadingPanel(false);
@@ -553,6 +555,10 @@ namespace PelnoZa.View.UserControls.SubControls
                 if(CostType_Select_combo.SelectedValue.Equals("----") 
                     || CostType_combo.SelectedValue.Equals(CostType_Select_combo.SelectedValue))
                 {
+                    // The save answers no idx: the month is read back and its newest entry (the
+                    // highest idx) is the one just saved, so its 삭제 finds it.
+                    foreach (AgencyMoneyBookVO saved in MoneyBookManager.Instance.GetMoneyBookItems(item.agencyId, item.date.ToString("yyyy-MM")) ?? new List<AgencyMoneyBookVO>())
+                        item.idx = Math.Max(item.idx, saved.idx);
                     AgencyMoneyBookViewModel model = new AgencyMoneyBookViewModel();
                     model.IsChecked = false;
                     model.MoneyBook = item;
@@ -844,8 +850,8 @@ namespace PelnoZa.View.UserControls.SubControls
             if (!SelectTab.Equals("L1") && L1.IsSelected)
             {
                 SelectTab = "L1";
-                // ViewAmount is copied only when the tab changes, so it shows the selected tab's
-                // total as of that switch.
+                // ViewAmount is copied when the tab changes and again after each search
+                // (SearchMoneyBookItems resets SelectTab), so it shows the selected tab's total.
                 amountInfo.ViewAmount = amountInfo.NowMonthExpenseAmount;
                 ExpenceText.Content = "총 지출금액";
             }
