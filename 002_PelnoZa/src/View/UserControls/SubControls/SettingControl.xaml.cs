@@ -793,7 +793,7 @@ namespace PelnoZa.View.UserControls.SubControls
                 categoryFav.SetSelectAction(SelectCategory);
                 categories.Add(categoryFav);
 
-                foreach (ProductCategoryAgencyProductsVO category in ProductManager.Products)
+                foreach (ProductCategoryAgencyProductsVO category in products)
                 {
                     ProductCategoryViewModel model = new ProductCategoryViewModel();
                     foreach (var data in category.agencyProducts)
