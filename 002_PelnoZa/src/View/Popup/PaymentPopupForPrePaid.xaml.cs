@@ -23,8 +23,8 @@ namespace PelnoZa.View.Popup
 
         /// <summary>
         /// This holds the terminal's result for the card or cash receipt. It stays null when the
-        /// window closes without an approval, and Window_Closed still passes that null on to
-        /// InsertPaymentInfo.
+        /// window closes without an approval; a cash top-up without a receipt is recorded with
+        /// that null.
         /// </summary>
         public CATPaymentResultVO vo;
         private bool CashReceiptCheck = true;
@@ -426,9 +426,9 @@ namespace PelnoZa.View.Popup
         #endregion
 
         /// <summary>
-        /// Every close records the payment through InsertPaymentInfo, including cancels and failed
-        /// approvals. The isPrePaid flag is always true, and only payAmount is passed, without
-        /// unpayAmount.
+        /// Only a close with the payment done (DialogResult true) records it through
+        /// InsertPaymentInfo; cancels and failed approvals record nothing. The isPrePaid flag is
+        /// always true, and only payAmount is passed, without unpayAmount.
         /// </summary>
         private void Window_Closed(object sender, EventArgs e)
         {
@@ -437,7 +437,8 @@ namespace PelnoZa.View.Popup
                 CommUtil.Cancel();
             }
 
-            PaymentManager.Instance.InsertPaymentInfo(member, payType, payAmount, true, vo);
+            if (DialogResult == true)
+                PaymentManager.Instance.InsertPaymentInfo(member, payType, payAmount, true, vo);
         }
 
 
