@@ -53,7 +53,7 @@ namespace PelnoZa.Util
         /// <summary>
         /// Returns null for a non-string, an empty value, non-digits, or a number too short for its
         /// pattern. Examples: "010-1234-5678" gives "010-1234-5678", "0111234567" gives
-        /// "011-123-4567", "0212345678" gives "02-123-4567".
+        /// "011-123-4567", "0212345678" gives "02-1234-5678", "021234567" gives "02-123-4567".
         /// </summary>
         public static string FormatPhoneNo(object obj)
         {
@@ -66,9 +66,9 @@ namespace PelnoZa.Util
             tel = tel.Replace("-", "");
             try
             {
-                // This only checks that every character is a digit. An 11-digit number with a
-                // leading 0 still fits in int, since "01012345678" parses to 1012345678.
-                int.Parse(tel);
+                // This only checks that every character is a digit. It parses as long, so any
+                // 11-digit number fits ("03112345678" would overflow an int).
+                long.Parse(tel);
                 if(tel.StartsWith("01"))
                 {
                     // Mobile numbers take 3-3-4 when they have 10 digits and 3-4-4 otherwise.
@@ -78,11 +78,13 @@ namespace PelnoZa.Util
                 }
                 else if(tel.StartsWith("02"))
                 {
-                    ret = tel.Substring(0, 2) + "-" + tel.Substring(2, 3) + "-" + tel.Substring(5, 4);
+                    ret = tel.Substring(0, 2) + "-" + (tel.Length == 10 ? tel.Substring(2, 4) : tel.Substring(2, 3)) + "-" +
+                    (tel.Length == 10 ? tel.Substring(6, 4) : tel.Substring(5, 4));
                 }
                 else
                 {
-                    ret = tel.Substring(0, 3) + "-" + tel.Substring(3, 3) + "-" + tel.Substring(6, 4);
+                    ret = tel.Substring(0, 3) + "-" + (tel.Length == 11 ? tel.Substring(3, 4) : tel.Substring(3, 3)) + "-" +
+                    (tel.Length == 11 ? tel.Substring(7, 4) : tel.Substring(6, 4));
                 }
                 return ret;
             }
