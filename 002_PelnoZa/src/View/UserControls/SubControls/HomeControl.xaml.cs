@@ -2528,9 +2528,10 @@ namespace PelnoZa.View.UserControls.SubControls
                     HomeStatusViewControl.yearInfo = new Info();
 
 
-                    // Only the selected year's records are requested, so previous-year totals
-                    // depend on that list containing them.
+                    // The selected year's records and the year before's are requested, so
+                    // January's previous month (December) and previous-year totals are found.
                     DateStates = StatisticsManager.Instance.GetAgencyDateStatisticsList(UserManager.Instance.MemberInfo.agencyId, selectedDate.ToString("yyyy"));
+                    DateStates.AddRange(StatisticsManager.Instance.GetAgencyDateStatisticsList(UserManager.Instance.MemberInfo.agencyId, selectedDate.AddYears(-1).ToString("yyyy")) ?? new List<AgencyStateVO>());
 
                     // On the 1st, the previous day is the last day of the previous month. For
                     // example, 2016-03-01 gives 29.
@@ -2553,9 +2554,8 @@ namespace PelnoZa.View.UserControls.SubControls
                     else
                     {
                         preDay = selectedDate.Day - 1;
-                        // preMonth is the selected month minus one, so in January (other than the
-                        // 1st) it is 0 and matches no record.
-                        preMonth = selectedDate.Month - 1;
+                        // The month before; January gives 12 (December of the year before).
+                        preMonth = selectedDate.AddMonths(-1).Month;
                         preYear = selectedDate.Year - 1;
                     }
 
@@ -2585,8 +2585,8 @@ namespace PelnoZa.View.UserControls.SubControls
 
                     DateTime nowToDateTime = new DateTime(selectedDate.Year, selectedDate.Month, selectedDate.Day, 0, 0, 0);
                     // DayOfWeek counts Sunday = 0, so the start is this week's Monday and the end
-                    // is the following Monday at 00:00. For example, on Wednesday the 10th the
-                    // range runs from the 8th to the 15th and is shown as "08 ~ 14". A Sunday
+                    // is the following Monday at 00:00, which is left out. For example, on Wednesday
+                    // the 10th the range runs from the 8th up to the 15th, shown as "08 ~ 14". A Sunday
                     // gives next week's Monday to the Monday after.
                     DateTime nowToEndDateTime = nowToDateTime.AddDays(8 - Convert.ToInt32(selectedDate.DayOfWeek));
                     DateTime nowToStartDateTime = nowToDateTime.AddDays(-(Convert.ToInt32(selectedDate.DayOfWeek) - 1));
@@ -2603,7 +2603,7 @@ namespace PelnoZa.View.UserControls.SubControls
                     foreach (AgencyStateVO asvo in DateStates)
                     {
                         //이번주 비교
-                        if (asvo.stateDate >= nowToStartDateTime && asvo.stateDate <= nowToEndDateTime)
+                        if (asvo.stateDate >= nowToStartDateTime && asvo.stateDate < nowToEndDateTime)
                         {
                             HomeStatusViewControl.weekInfo.OrderCount += asvo.orderCount;
                             HomeStatusViewControl.weekInfo.PickupCount += asvo.pickupCount;
@@ -2612,7 +2612,7 @@ namespace PelnoZa.View.UserControls.SubControls
                         }
 
                         //전주 비교
-                        if (asvo.stateDate >= preToStartDateTime && asvo.stateDate <= preToEndDateTime)
+                        if (asvo.stateDate >= preToStartDateTime && asvo.stateDate < preToEndDateTime)
                         {
                             HomeStatusViewControl.weekInfo.PreOrderCount += asvo.orderCount;
                             HomeStatusViewControl.weekInfo.PrePickupCount += asvo.pickupCount;
@@ -2649,7 +2649,7 @@ namespace PelnoZa.View.UserControls.SubControls
                         //지난달 비교
                         if (asvo.stateDate.Month == preMonth)
                         {
-                            if (asvo.stateDate.Year == selectedDate.Year)
+                            if (asvo.stateDate.Year == selectedDate.AddMonths(-1).Year)
                             {
                                 HomeStatusViewControl.monthInfo.PreOrderCount += asvo.orderCount;
                                 HomeStatusViewControl.monthInfo.PrePickupCount += asvo.pickupCount;
