@@ -2528,10 +2528,9 @@ namespace PelnoZa.View.UserControls.SubControls
                     HomeStatusViewControl.yearInfo = new Info();
 
 
-                    // The selected year's records and the year before's are requested, so
+                    // The selected year's records hold that year's days and the year before's, so
                     // January's previous month (December) and previous-year totals are found.
                     DateStates = StatisticsManager.Instance.GetAgencyDateStatisticsList(UserManager.Instance.MemberInfo.agencyId, selectedDate.ToString("yyyy"));
-                    DateStates.AddRange(StatisticsManager.Instance.GetAgencyDateStatisticsList(UserManager.Instance.MemberInfo.agencyId, selectedDate.AddYears(-1).ToString("yyyy")) ?? new List<AgencyStateVO>());
 
                     // On the 1st, the previous day is the last day of the previous month. For
                     // example, 2016-03-01 gives 29.
