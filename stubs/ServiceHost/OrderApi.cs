@@ -215,7 +215,7 @@ namespace ServiceHost
         #region Writing
         /// <summary>
         /// Numbers new items, gives them the order's status, and counts the order's extra charges and
-        /// what is left to pay.
+        /// what is left to pay. A price or extra charge left out is 0, as in the service's tables.
         /// </summary>
         private void Items(OrderOrderDetailsVO order)
         {
@@ -227,7 +227,10 @@ namespace ServiceHost
                 item.orderSn = order.sn.ToString();
                 item.userId = order.userId;
                 item.prdSttus = item.prdSttus ?? order.orderSttus;
+                item.prdPc = item.prdPc ?? 0;
+                item.prdAddpc = item.prdAddpc ?? 0;
             }
+            order.totamt = order.totamt ?? 0;
             order.orderQy = order.orderDetails.Count;
             order.totAddpc = order.orderDetails.Sum(d => d.prdAddpc ?? 0);
             Store.Recount(order);

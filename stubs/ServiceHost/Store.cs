@@ -65,7 +65,7 @@ namespace ServiceHost
             foreach (AgencyMemberVO agency in seed.agencies ?? new List<AgencyMemberVO>())
             {
                 agency.agencyId = Agencies.Count + 1;
-                Agencies.Add(agency);
+                Agencies.Add(Account(agency));
             }
             Categories.AddRange(seed.categories ?? new List<ProductCategoryVO>());
             Notices.AddRange(seed.notices ?? new List<BoardVO>());
@@ -73,13 +73,33 @@ namespace ServiceHost
 
         public void AddAgency(string userId, string password)
         {
-            Agencies.Add(new AgencyMemberVO()
+            Agencies.Add(Account(new AgencyMemberVO()
             {
                 agencyId = Agencies.Count + 1,
                 userId = userId,
                 agencyNm = userId,
                 member = new MemberVO() { userId = userId, password = password }
-            });
+            }));
+        }
+
+        /// <summary>
+        /// The account as the service's table holds it: the operating days and products, which the
+        /// settings screen splits at commas, are "" when not set.
+        /// </summary>
+        public static AgencyMemberVO Account(AgencyMemberVO agency)
+        {
+            agency.operDay = agency.operDay ?? "";
+            agency.operPrd = agency.operPrd ?? "";
+            return agency;
+        }
+
+        /// <summary>
+        /// The customer as the service's table holds it: no grade is grade 0.
+        /// </summary>
+        public static MemberVO Record(MemberVO member)
+        {
+            member.grade = member.grade ?? 0;
+            return member;
         }
 
         public AgencyMemberVO Agency(int agencyId)

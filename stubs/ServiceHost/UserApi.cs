@@ -78,7 +78,7 @@ namespace ServiceHost
             sent.atchPhoto2 = old.atchPhoto2;
             sent.atchPhoto3 = old.atchPhoto3;
             sent.atchPhoto4 = old.atchPhoto4;
-            store.Agencies[index] = sent;
+            store.Agencies[index] = Store.Account(sent);
             return Json.Result(true);
         }
 
@@ -162,7 +162,7 @@ namespace ServiceHost
                 return Json.Result(false);
 
             member.frstRegistPnttm = member.frstRegistPnttm ?? DateTime.Now;
-            store.Members[member.userId] = member;
+            store.Members[member.userId] = Store.Record(member);
             store.Points.Add(new PointVO() { agencyId = agencyId, userId = member.userId, habitueYn = member.habitueYn ?? "N", frstRegistPnttm = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") });
             return Json.Result(true);
         }
@@ -175,7 +175,7 @@ namespace ServiceHost
                 return Json.Result(false);
 
             member.frstRegistPnttm = old.frstRegistPnttm;
-            store.Members[member.userId] = member;
+            store.Members[member.userId] = Store.Record(member);
             return Json.Result(true);
         }
 
