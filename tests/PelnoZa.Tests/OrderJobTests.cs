@@ -35,7 +35,7 @@ namespace PelnoZa.Tests
                 purchaseType = "CASH", visitAt = "Y", readAt = "Y", orderQy = prices.Length, totamt = prices.Sum(),
                 orderDetails = prices.Select(p => new OrderDetailVO()
                 {
-                    ctgryCode = "CAT002", ctgryNm = "상의", prdCode = "1", prdNm = "셔츠", prdPc = p, prdQy = 1, prdAddpc = 0, prdSttus = status, prdColor = "#FF000000", ironing = "N", quickClean = "N"
+                    ctgryCode = "CAT002", ctgryNm = "상의", prdCode = "1", prdNm = "셔츠", prdPc = p, prdQy = 1, prdSttus = status, prdColor = "#FF000000", ironing = "N", quickClean = "N"
                 }).ToList()
             };
             OrderOrderDetailsVO added;
