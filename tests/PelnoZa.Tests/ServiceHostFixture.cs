@@ -10,8 +10,9 @@ using Xunit;
 namespace PelnoZa.Tests
 {
     /// <summary>
-    /// Starts the service host stand-in (stubs/ServiceHost) in this process on 127.0.0.1 with three
-    /// agency accounts and its seed.json, points the client at it and logs in as "shop".
+    /// Starts the service host stand-in (stubs/ServiceHost) in this process on 127.0.0.1 with its
+    /// seed.json (the sample shop "shop") and two more agency accounts, points the client at it and
+    /// logs in as "shop".
     /// </summary>
     public class ServiceHostFixture : IDisposable
     {
@@ -20,7 +21,7 @@ namespace PelnoZa.Tests
         public ServiceHostFixture()
         {
             Properties.Settings.Default.ServiceHost = "127.0.0.1";
-            Host = Program.Start(new[] { "--agency", "shop:secret", "--agency", "branch:pw2", "--agency", "owner:pw3" });
+            Host = Program.Start(new[] { "--agency", "branch:pw2", "--agency", "owner:pw3" });
             Assert.True(UserManager.Instance.LoginCheck("shop", "secret"));
         }
 
