@@ -61,14 +61,16 @@ namespace ServiceHost
         }
 
         /// <summary>
-        /// The year's ("yyyy") days on which orders were taken or completed or money came in.
+        /// The year's ("yyyy") days and the year before's on which orders were taken or completed or
+        /// money came in: the home statistics tab compares each period with the one before.
         /// </summary>
         private object Days(Call call)
         {
             int agencyId = call.Int("agencyId");
+            string yearBefore = (call.Int("searchdate") - 1).ToString();
             IEnumerable<DateTime?> dates = store.Orders.Where(o => o.agencyId == agencyId).SelectMany(o => new[] { o.frstRegistPnttm, o.completeDt })
                 .Concat(store.PaymentResults.Where(r => r.psitnId == agencyId).Select(r => r.frstRegisterPnttm));
-            List<AgencyStateVO> days = dates.Where(d => Store.In(d, call["searchdate"])).Select(d => Store.Local(d.Value).Date).Distinct().OrderBy(d => d)
+            List<AgencyStateVO> days = dates.Where(d => Store.In(d, call["searchdate"]) || Store.In(d, yearBefore)).Select(d => Store.Local(d.Value).Date).Distinct().OrderBy(d => d)
                 .Select(d => State(agencyId, d)).ToList();
             return new AgencyStateVOListJson() { success = true, result = days };
         }
