@@ -69,8 +69,12 @@ namespace PelnoZa.Tests
             Assert.Equal(7, RepairItemInfoManager.Instance.GetRepairItems(Agency).Count);
             Assert.Equal("없음", RepairItemInfoManager.repairItemsString[0]);
 
-            Assert.True(RepairItemInfoManager.Instance.DeleteRepairItem(RepairItemInfoManager.repairItems[1]));
+            RepairItemVO deleted = RepairItemInfoManager.repairItems[1];
+            Assert.True(RepairItemInfoManager.Instance.DeleteRepairItem(deleted));
             Assert.Equal(6, RepairItemInfoManager.Instance.GetRepairItems(Agency).Count);
+            // The settings list and the order window's picker no longer offer it.
+            Assert.DoesNotContain(deleted, RepairItemInfoManager.repairItems);
+            Assert.Equal(6, RepairItemInfoManager.repairItemsString.Count);
         }
     }
 }

@@ -183,6 +183,7 @@ namespace PelnoZa.Management
             }
 
             var view = (CollectionView)CollectionViewSource.GetDefaultView(listView.ItemsSource);
+            if (view == null) return;
 
             List<SortDescription> sortDescriptions = new List<SortDescription>();
             foreach (string sortString in prop.Split(','))

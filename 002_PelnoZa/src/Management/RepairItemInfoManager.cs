@@ -92,7 +92,12 @@ namespace PelnoZa.Management
 
             if (response.Data == null) return false;
 
-            if (response.Data.success) return true;
+            if (response.Data.success)
+            {
+                repairItems.Remove(vo);
+                repairItemsString.Remove(vo.repairItem);
+                return true;
+            }
 
             return false;
   

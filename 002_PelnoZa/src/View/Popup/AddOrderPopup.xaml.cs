@@ -843,6 +843,7 @@ namespace PelnoZa.View.Popup
                         {
                             if (orderDetails == null || orderDetails.Count == 0)
                             {
+                                ShowHideLoadingPanel(false);
                                 MessageBox.Show("상세 주문이 없습니다.");
                                 return;
                             }

@@ -196,6 +196,7 @@ namespace PelnoZa.View.Popup
                 OrderOrderDetailsVO inputOrder = new OrderOrderDetailsVO();
                 inputOrder.agencyId = UserManager.Instance.MemberInfo.agencyId;
                 inputOrder.userId = member.userId;
+                inputOrder.member = member;
                 inputOrder.purchaseType = metaInfo.IsCard ? "CARD" : "CASH";
                 inputOrder.totamt = metaInfo.ExtraUnpayTotalAmount;
                 inputOrder.orderSttus = "DELIVERTYDONE";

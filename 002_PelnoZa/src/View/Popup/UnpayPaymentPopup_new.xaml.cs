@@ -204,8 +204,8 @@ namespace PelnoZa.View.Popup
         }
 
         /// <summary>
-        /// Builds fresh row models per selection; each detail's price is shown as price plus extra
-        /// charge.
+        /// Builds fresh row models per selection, each on its own copy of the detail; its price is
+        /// shown as price plus extra charge.
         /// </summary>
         private void ShowOrderDetail(OrderOrderDetailsViewModel selectedOrder)
         {
@@ -214,12 +214,9 @@ namespace PelnoZa.View.Popup
             List<OrderDetailViewModel> tmo = new List<OrderDetailViewModel>();
             foreach (OrderDetailVO vo in orderDetails)
             {
-                OrderDetailViewModel elementVO = new OrderDetailViewModel();
-                elementVO.OrderDetail = vo;
+                OrderDetailViewModel elementVO = new OrderDetailViewModel { OrderDetail = vo }.Clone();
                 elementVO.IsChecked = false;
 
-                // Writes the sum back into the shared detail object, so selecting the same order
-                // again adds the extra charge once more.
                 elementVO.OrderDetail.prdPc = elementVO.OrderDetail.prdPc + elementVO.OrderDetail.prdAddpc;
                 tmo.Add(elementVO);
             }

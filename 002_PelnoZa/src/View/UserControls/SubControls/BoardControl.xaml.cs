@@ -509,6 +509,8 @@ namespace PelnoZa.View.UserControls.SubControls
             // Clears the detail binding when returning to the list, so no stale notice stays
             // bound.
             NoticeContentGrid.DataContext = null;
+            // Clearing the selection lets the same notice be opened again.
+            NoticeList.SelectedItem = null;
         }
     }
 }

@@ -1171,7 +1171,7 @@ namespace PelnoZa.View.UserControls.SubControls
                 return;
             }
 
-            ListViewManager.SortGrid(ReceivedList, "HOME_COLLECT_LIST", field, ListSortDirection.Ascending);
+            ListViewManager.SortGrid(ReceivedList, ListViewManager.HOME_RECEIVE_LIST, field, ListSortDirection.Ascending);
         }
 
         void CollectGridViewColumnHeader_Click( object sender, RoutedEventArgs e )
@@ -1232,7 +1232,7 @@ namespace PelnoZa.View.UserControls.SubControls
             }
             else if ( sender == DColOutDateDelay )
             {
-                field = "order.dlvHopeDtDelay";
+                field = "Order.dlvHopeDtDelay";
             }
             else if ( sender == DColContainer )
             {
@@ -1264,7 +1264,7 @@ namespace PelnoZa.View.UserControls.SubControls
             string field = null;
             if ( sender == OColName )
             {
-                field = "Order.member.Name";
+                field = "Order.member.userNm";
             }
             else if ( sender == OColOrderDate )
             {
@@ -1307,7 +1307,7 @@ namespace PelnoZa.View.UserControls.SubControls
             }
             else if ( sender == ColAddressDone )
             {
-                field = "Order.orderAddres";
+                field = "Order.member.adres";
             }
             else if ( sender == ColUnpaid )
             {
@@ -2583,12 +2583,12 @@ namespace PelnoZa.View.UserControls.SubControls
                     HomeStatusViewControl.yearInfo.PreDate = "" + preYear;
 
                     DateTime nowToDateTime = new DateTime(selectedDate.Year, selectedDate.Month, selectedDate.Day, 0, 0, 0);
-                    // DayOfWeek counts Sunday = 0, so the start is this week's Monday and the end
-                    // is the following Monday at 00:00, which is left out. For example, on Wednesday
-                    // the 10th the range runs from the 8th up to the 15th, shown as "08 ~ 14". A Sunday
-                    // gives next week's Monday to the Monday after.
-                    DateTime nowToEndDateTime = nowToDateTime.AddDays(8 - Convert.ToInt32(selectedDate.DayOfWeek));
-                    DateTime nowToStartDateTime = nowToDateTime.AddDays(-(Convert.ToInt32(selectedDate.DayOfWeek) - 1));
+                    // DayOfWeek counts Sunday = 0, so it is shifted to count from Monday; the start is
+                    // this week's Monday and the end is the following Monday at 00:00, which is left
+                    // out. For example, on Wednesday the 10th the range runs from the 8th up to the
+                    // 15th, shown as "08 ~ 14". A Sunday ends the week that began six days before.
+                    DateTime nowToEndDateTime = nowToDateTime.AddDays(7 - (Convert.ToInt32(selectedDate.DayOfWeek) + 6) % 7);
+                    DateTime nowToStartDateTime = nowToDateTime.AddDays(-((Convert.ToInt32(selectedDate.DayOfWeek) + 6) % 7));
                     // The previous week is the seven days before this week's Monday. Its end
                     // equals this week's start.
                     DateTime preToStartDateTime = nowToStartDateTime.AddDays(-7);

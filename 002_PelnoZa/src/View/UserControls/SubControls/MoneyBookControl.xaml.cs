@@ -341,16 +341,10 @@ namespace PelnoZa.View.UserControls.SubControls
                 }
 
             }
-            // The totals are zeroed before the fetch because the Set* callbacks below only add to
-            // them, so a repeated search would otherwise keep adding on top of old sums.
+            // Each Set* callback zeroes the totals it sums, so when several searches overlap the
+            // last one's figures stand.
             await Task.Run(() => 
             {
-                amountInfo.LastMonthExpenseAmount = 0;
-                amountInfo.NowMonthCardExpenseAmount = 0;
-                amountInfo.NowMonthCashExpenseAmount = 0;
-                amountInfo.NowMonthExpenseAmount = 0;
-                amountInfo.NowMonthIncomeAmount = 0;
-
                 List<AgencyMoneyBookVO> items = null;
                 items = MoneyBookManager.Instance.GetMoneyBookItems(UserManager.Instance.MemberInfo.agencyId, date);
 
@@ -374,6 +368,7 @@ namespace PelnoZa.View.UserControls.SubControls
         {
             synchronizationContext.Post(new SendOrPostCallback(o =>
             {
+                amountInfo.LastMonthExpenseAmount = 0;
                 if(items == null || items.Count ==0)
                 {
                     return;
@@ -390,6 +385,7 @@ namespace PelnoZa.View.UserControls.SubControls
         {
             synchronizationContext.Post(new SendOrPostCallback(o =>
             {
+                amountInfo.NowMonthIncomeAmount = 0;
                 if(results == null || results.Count == 0)
                 {
                     return;
@@ -411,6 +407,9 @@ namespace PelnoZa.View.UserControls.SubControls
                 allitems.Clear();
                 cashitems.Clear();
                 carditems.Clear();
+                amountInfo.NowMonthExpenseAmount = 0;
+                amountInfo.NowMonthCashExpenseAmount = 0;
+                amountInfo.NowMonthCardExpenseAmount = 0;
 
                 AgencyMoneyBookViewModel item = null;
 

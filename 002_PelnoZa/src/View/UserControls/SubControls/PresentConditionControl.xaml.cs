@@ -1035,16 +1035,15 @@ namespace PelnoZa.View.UserControls.SubControls
         {
             foreach (OrderDetailVO result in selectedOrder.Order.orderDetails)
             {
-                OrderDetailViewModel item = new OrderDetailViewModel();
-                item.OrderDetail = result;
+                // The row shows its own copy, so the order's item keeps its price.
+                OrderDetailViewModel item = new OrderDetailViewModel { OrderDetail = result }.Clone();
+                item.OrderDetail.repair = result.repair;
                 // A memo on either the store side or the user side marks the detail as having one.
                 if (!string.IsNullOrEmpty(item.OrderDetail.storeMemo) || !string.IsNullOrEmpty(item.OrderDetail.userMemo))
                 {
                     item.OrderDetail.hasMemo = true;
                 }
                 item.IsChecked = false;
-                // prdPc is overwritten in place on the shared detail object. Selecting the same
-                // order again adds prdAddpc a second time.
                 item.OrderDetail.prdPc = item.OrderDetail.prdPc + item.OrderDetail.prdAddpc;
                 item.SetShowPicture(ShowPicture);
                 item.SetShowMemo(ShowMemo);
@@ -1084,8 +1083,7 @@ namespace PelnoZa.View.UserControls.SubControls
         {
             foreach (OrderDetailVO result in selectedOrder.Order.orderDetails)
             {
-                OrderDetailViewModel item = new OrderDetailViewModel();
-                item.OrderDetail = result;
+                OrderDetailViewModel item = new OrderDetailViewModel { OrderDetail = result }.Clone();
                 item.IsChecked = false;
                 item.OrderDetail.prdPc = item.OrderDetail.prdPc + item.OrderDetail.prdAddpc;
                 WAndDDetailitems.Add(item);

@@ -778,6 +778,7 @@ namespace PelnoZa.View.UserControls.SubControls
             {
                 ProductListView.ItemsSource = null;
                 CategoryListView.ItemsSource = null;
+                currentCategory = null;
 
                 categories = new ObservableCollection<ProductCategoryViewModel>();
                 categoryFav = new ProductCategoryViewModel();
