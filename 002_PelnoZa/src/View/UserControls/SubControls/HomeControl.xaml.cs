@@ -2587,8 +2587,8 @@ namespace PelnoZa.View.UserControls.SubControls
                     // this week's Monday and the end is the following Monday at 00:00, which is left
                     // out. For example, on Wednesday the 10th the range runs from the 8th up to the
                     // 15th, shown as "08 ~ 14". A Sunday ends the week that began six days before.
-                    DateTime nowToEndDateTime = nowToDateTime.AddDays(7 - (Convert.ToInt32(selectedDate.DayOfWeek) + 6) % 7);
                     DateTime nowToStartDateTime = nowToDateTime.AddDays(-((Convert.ToInt32(selectedDate.DayOfWeek) + 6) % 7));
+                    DateTime nowToEndDateTime = nowToStartDateTime.AddDays(7);
                     // The previous week is the seven days before this week's Monday. Its end
                     // equals this week's start.
                     DateTime preToStartDateTime = nowToStartDateTime.AddDays(-7);
