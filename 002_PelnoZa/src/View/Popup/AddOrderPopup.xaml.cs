@@ -277,6 +277,7 @@ namespace PelnoZa.View.Popup
                     // Example: totamt 30000, AddAmount 5000 and unpayTotamt 10000 give 25000
                     // already paid, and 10000 is proposed as PayAmount.
                     orderDetailMetaInfo.PayCompleteAmount = order.totamt.Value + orderDetailMetaInfo.AddAmount - order.unpayTotamt.Value;
+                    CalcOrderSum(orderDetailMetaInfo.MasterSum, orderDetailMetaInfo.AddAmount);
                     orderDetailMetaInfo.PayAmount = order.unpayTotamt.Value;
                     // In pay mode an unpaid order switches to cash so the balance can be
                     // collected.
@@ -498,7 +499,8 @@ namespace PelnoZa.View.Popup
         /// <summary>
         /// masterSum is the item prices and detailSum the extra charges. Example: 20000 and 3000
         /// give OrderSum 23000; with 7000 of unpaid ticked, TotalPayAmount is 30000. TotalPayAmount
-        /// is rebuilt here without UsePrePaid or UsePoint.
+        /// is rebuilt here less UsePoint and the amount already paid (PayCompleteAmount), without
+        /// UsePrePaid.
         /// </summary>
         private void CalcOrderSum(int masterSum, int detailSum)
         {   
@@ -508,11 +510,11 @@ namespace PelnoZa.View.Popup
 
             if (orderDetailMetaInfo.IsUnpayPayChecked)
             {
-                orderDetailMetaInfo.TotalPayAmount = orderDetailMetaInfo.OrderSum + orderDetailMetaInfo.UnpayTotalAmount;
+                orderDetailMetaInfo.TotalPayAmount = orderDetailMetaInfo.OrderSum + orderDetailMetaInfo.UnpayTotalAmount - orderDetailMetaInfo.PayCompleteAmount - orderDetailMetaInfo.UsePoint;
             }
             else
             {
-                orderDetailMetaInfo.TotalPayAmount = orderDetailMetaInfo.OrderSum;
+                orderDetailMetaInfo.TotalPayAmount = orderDetailMetaInfo.OrderSum - orderDetailMetaInfo.PayCompleteAmount - orderDetailMetaInfo.UsePoint;
             }
         }
 
@@ -1041,10 +1043,10 @@ namespace PelnoZa.View.Popup
                                     OrderOrderDetailsVO newOrder;
                                     int addPoint = 0;
                                     // AddOrder reports addPoint; only the value 1 triggers the
-                                    // welcome SMS.
+                                    // welcome SMS, and only for a member order.
                                     if (OrderManager.Instance.AddOrder(order, out newOrder, out addPoint))
                                     {
-                                        if (addPoint == 1)
+                                        if (addPoint == 1 && !isNonMemberOrder)
                                         {
                                             SendFirstOrderWelcomeMessage();
                                         }
@@ -1083,7 +1085,7 @@ namespace PelnoZa.View.Popup
 
                                             if (orderDetailMetaInfo.IsUsePrePaid)
                                             {
-                                                PaymentManager.Instance.InsertPaymentInfo(order, orderDetailMetaInfo.UsePrePaid, 0, true, null, true);
+                                                PaymentManager.Instance.InsertPaymentInfo(order, orderDetailMetaInfo.UsePrePaid, orderDetailMetaInfo.IsAllPrePaid ? orderDetailMetaInfo.UsePoint : 0, true, null, true);
                                             }
 
                                             if (!orderDetailMetaInfo.IsAllPrePaid)
@@ -1292,7 +1294,7 @@ namespace PelnoZa.View.Popup
                                                     DoUnpayPay();
                                                 }
 
-
+                                                order.unpayTotamt = OrderManager.Instance.FindOrder(UserManager.Instance.MemberInfo.agencyId, order.sn.Value).unpayTotamt;
                                                 ReceiptPrintPopup printWindow = new ReceiptPrintPopup(order, orderDetailMetaInfo.UsePrePaid, orderDetailMetaInfo.IsUnpayPayChecked, orderDetailMetaInfo.UseUnpayAmount, true);
                                                 printWindow.FinalPrint(receiptCount);
                                                 OrderManager.Instance.SendAcceptOrderMessageToClient(order, orderDetailMetaInfo.IsSendSMS);
@@ -1419,6 +1421,7 @@ namespace PelnoZa.View.Popup
                                                     PaymentManager.Instance.InsertPaymentInfo(order, orderDetailMetaInfo.PayAmount, orderDetailMetaInfo.UsePoint, true, null, false);
                                                 }
 
+                                                order.unpayTotamt = OrderManager.Instance.FindOrder(UserManager.Instance.MemberInfo.agencyId, order.sn.Value).unpayTotamt;
                                                 ReceiptPrintPopup printWindow = new ReceiptPrintPopup(order, orderDetailMetaInfo.UsePrePaid, orderDetailMetaInfo.IsUnpayPayChecked, orderDetailMetaInfo.UseUnpayAmount, true);
                                                 printWindow.FinalPrint(receiptCount);
                                                 OrderManager.Instance.SendAcceptOrderMessageToClient(order, orderDetailMetaInfo.IsSendSMS);
@@ -1464,6 +1467,7 @@ namespace PelnoZa.View.Popup
                                                             order.receiptNo = string.Format("{0:00000}", UserManager.Instance.GetNextRceiptNo(UserManager.Instance.MemberInfo.agencyId));
                                                             OrderManager.Instance.UpdateOrderReceiptNo(order.sn.Value, order.receiptNo);
                                                         }
+                                                        order.unpayTotamt = OrderManager.Instance.FindOrder(UserManager.Instance.MemberInfo.agencyId, order.sn.Value).unpayTotamt;
                                                         ReceiptPrintPopup printWindow = new ReceiptPrintPopup(order, orderDetailMetaInfo.UsePrePaid, orderDetailMetaInfo.IsUnpayPayChecked, orderDetailMetaInfo.UseUnpayAmount, true);
                                                         printWindow.FinalPrint(receiptCount);
                                                         OrderManager.Instance.SendAcceptOrderMessageToClient(order, orderDetailMetaInfo.IsSendSMS);
@@ -1855,18 +1859,20 @@ namespace PelnoZa.View.Popup
         }
 
         /// <summary>
-        /// Applies the remaining balance PrePaid, up to TotalPayAmount, through the UsePrePaid
-        /// setter, which then rebuilds the totals.
+        /// Applies the member's balance MyPrePaidAmount, up to what is now due (TotalPayAmount
+        /// and the prepaid already applied), through the UsePrePaid setter, which then rebuilds
+        /// the totals.
         /// </summary>
         private void SetPrePaid()
         {
-            if (orderDetailMetaInfo.PrePaid > orderDetailMetaInfo.TotalPayAmount)
+            int due = orderDetailMetaInfo.TotalPayAmount + orderDetailMetaInfo.UsePrePaid;
+            if (orderDetailMetaInfo.MyPrePaidAmount > due)
             {
-                orderDetailMetaInfo.UsePrePaid = orderDetailMetaInfo.TotalPayAmount;
+                orderDetailMetaInfo.UsePrePaid = due;
             }
             else
             {
-                orderDetailMetaInfo.UsePrePaid = orderDetailMetaInfo.PrePaid;
+                orderDetailMetaInfo.UsePrePaid = orderDetailMetaInfo.MyPrePaidAmount;
             }
         }
 
@@ -1933,6 +1939,7 @@ namespace PelnoZa.View.Popup
             {
                 IsPending = true;
                 pendingTime = DateTime.Now;
+                PendingIsChecked = false;
                 OrderManager.Instance.AddPendingOrder(this);
                 // Hide, not Close, so Window_Closed does not run; the inserted order, the
                 // recording file and the screen state remain while OrderManager holds the pending
@@ -2071,7 +2078,8 @@ namespace PelnoZa.View.Popup
         /// <summary>
         /// Totals and choices behind the sum rows and the payment panel. OrderSum = MasterSum (item
         /// prices) + AddAmount (extra charges). TotalPayAmount = OrderSum, plus UnpayTotalAmount
-        /// when old unpaid orders are paid together, minus the prepaid and points applied. Point
+        /// when old unpaid orders are paid together, minus the prepaid and points applied and, in
+        /// pay mode, what the order had already been paid (PayCompleteAmount). Point
         /// and PrePaid are what the member has left after UsePoint and UsePrePaid. MyPrePaidAmount
         /// is the balance at opening.
         /// </summary>
@@ -2158,9 +2166,9 @@ namespace PelnoZa.View.Popup
                 RaisePropertyChanged(() => this.PayAmount);
             }
             /// <summary>
-            /// PayAmount never exceeds TotalPayAmount; a larger entry is clamped to it. A smaller
-            /// entry puts the difference in UnpayAmount, which is shown beside the field as the
-            /// unpaid amount. Example: total 30000 and an entry of 20000 give PayAmount 20000 and
+            /// PayAmount never exceeds TotalPayAmount; a larger entry is clamped to it and leaves
+            /// UnpayAmount 0. A smaller entry puts the difference in UnpayAmount, which is shown
+            /// beside the field as the unpaid amount. Example: total 30000 and an entry of 20000 give PayAmount 20000 and
             /// UnpayAmount 10000.
             /// </summary>
             public int PayAmount
@@ -2175,6 +2183,8 @@ namespace PelnoZa.View.Popup
                     if (va >= totalPayAmount)
                     {
                         payAmount = totalPayAmount;
+                        unpayAmount = 0;
+                        RaisePropertyChanged(() => this.UnpayAmount);
                     }
                     else
                     {
@@ -2227,11 +2237,12 @@ namespace PelnoZa.View.Popup
             }
             /// <summary>
             /// Setting UsePrePaid re-derives the payment totals. The amount is first capped at
-            /// OrderSum plus the unpaid share (when that box is ticked) minus points. Failing that
-            /// check, it is capped at the whole balance MyPrePaidAmount. PrePaid then shows what is
-            /// left. TotalPayAmount and PayAmount are rebuilt as OrderSum + unpaid share -
-            /// UsePrePaid - UsePoint. Example: OrderSum 30000, no unpaid, no points, balance 20000;
-            /// setting 15000 gives PrePaid 5000, TotalPayAmount 15000 and PayAmount 15000.
+            /// OrderSum plus the unpaid share (when that box is ticked) minus points and the amount
+            /// already paid. Failing that check, it is capped at the whole balance MyPrePaidAmount.
+            /// PrePaid then shows what is left. TotalPayAmount and PayAmount are rebuilt as
+            /// OrderSum + unpaid share - UsePrePaid - UsePoint - PayCompleteAmount. Example:
+            /// OrderSum 30000, no unpaid, no points, balance 20000; setting 15000 gives PrePaid
+            /// 5000, TotalPayAmount 15000 and PayAmount 15000.
             /// </summary>
             public int UsePrePaid
             {
@@ -2250,7 +2261,7 @@ namespace PelnoZa.View.Popup
                         unpayPayAmt = unpayTotalAmount;
                     }
 
-                    if (temp > (orderSum + unpayPayAmt - usePoint))
+                    if (temp > (orderSum + unpayPayAmt - usePoint - payCompleteAmount))
                     {
                         MessageBox.Show("결제금액대상 보다 큰 금액은 결제할 수 없습니다.");
                         temp = totalPayAmount - usePoint;
@@ -2266,7 +2277,7 @@ namespace PelnoZa.View.Popup
 
                     RaisePropertyChanged(() => this.UsePrePaid);
 
-                    totalPayAmount = orderSum + unpayPayAmt - usePrePaid - usePoint;
+                    totalPayAmount = orderSum + unpayPayAmt - usePrePaid - usePoint - payCompleteAmount;
                     RaisePropertyChanged(() => this.TotalPayAmount);
 
                     payAmount = totalPayAmount;

@@ -361,12 +361,6 @@ namespace PelnoZa.View.Popup
         {
             try
             {
-                // The prepaid part is recorded before the terminal is contacted, so it is recorded
-                // even when the card approval then fails or is cancelled.
-                if (order.isUsePrePaid)
-                {
-                    PaymentManager.Instance.InsertPaymentInfo(order, prepayAmount, 0, true, null, true);
-                }
                 if (Settings.Default.CATMaker == "KIS")
                 {
                     int mBuffCnt = 0;
@@ -385,6 +379,11 @@ namespace PelnoZa.View.Popup
                         {
                             if ((order.purchaseType == "CARD"))
                             {
+                                // The prepaid part is recorded only once the card is approved.
+                                if (order.isUsePrePaid)
+                                {
+                                    PaymentManager.Instance.InsertPaymentInfo(order, prepayAmount, 0, true, null, true);
+                                }
                                 PaymentManager.Instance.InsertPaymentInfo(order, payAmount, usePoint, true, vo);
                                 var points = UserManager.Instance.GetOrderPoints(UserManager.Instance.MemberInfo.agencyId, this.order.sn);
                                 // The terminal link is cancelled before each receipt because
@@ -448,6 +447,10 @@ namespace PelnoZa.View.Popup
                             vo = CommUtil.PrintCardReadData(receiveBytes);
                             if ((order.purchaseType == "CARD"))
                             {
+                                if (order.isUsePrePaid)
+                                {
+                                    PaymentManager.Instance.InsertPaymentInfo(order, prepayAmount, 0, true, null, true);
+                                }
                                 PaymentManager.Instance.InsertPaymentInfo(order, payAmount, usePoint, true, vo);
                                 var points = UserManager.Instance.GetOrderPoints(UserManager.Instance.MemberInfo.agencyId, this.order.sn);
                                 CommUtil.Cancel();
