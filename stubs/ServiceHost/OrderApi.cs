@@ -249,6 +249,7 @@ namespace ServiceHost
             order.sn = ++store.LastOrderSn;
             order.member = null;
             order.frstRegistPnttm = DateTime.Now;
+            order.lastUpdtPnttm = order.frstRegistPnttm.Value;
             order.orderSttus = order.orderSttus ?? Status.WAIT;
             order.orderYN = "Y";
             order.paid = 0;
@@ -272,6 +273,7 @@ namespace ServiceHost
 
             sent.member = null;
             sent.frstRegistPnttm = old.frstRegistPnttm;
+            sent.lastUpdtPnttm = DateTime.Now;
             sent.orderYN = old.orderYN;
             sent.paid = old.paid;
             sent.usePoint = old.usePoint;
@@ -319,6 +321,7 @@ namespace ServiceHost
                 order.completeDt = DateTime.Now;
             order.orderSttus = status;
             order.readAt = "Y";
+            order.lastUpdtPnttm = DateTime.Now;
         }
 
         /// <summary>

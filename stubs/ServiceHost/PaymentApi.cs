@@ -60,6 +60,7 @@ namespace ServiceHost
             order.usePoint = (order.usePoint ?? 0) + payment.usePoint;
             order.purchaseType = payment.order.purchaseType ?? order.purchaseType;
             order.orderYN = "Y";
+            order.lastUpdtPnttm = payment.req.frstRegistPnttm.Value;
             Store.Recount(order);
             // The sales screen reads an order's card and cash takings off its first item.
             OrderDetailVO first = order.orderDetails.FirstOrDefault() ?? new OrderDetailVO();

@@ -75,6 +75,7 @@ namespace ServiceHost
                 return new AgencyProductJson() { success = false, message = "unknown agency or category" };
 
             product.prdCode = ++store.LastProductCode;
+            product.sortSeq = store.Products.Where(p => p.agencyId == product.agencyId && p.ctgryCode == product.ctgryCode).Max(p => p.sortSeq + 1) ?? 0;
             product.frstRegistPnttm = DateTimeOffset.Now.ToUnixTimeMilliseconds();
             store.Products.Add(product);
             return new AgencyProductJson() { success = true, result = product };
@@ -88,6 +89,7 @@ namespace ServiceHost
                 return Json.Result(false);
 
             product.frstRegistPnttm = store.Products[index].frstRegistPnttm;
+            product.sortSeq = product.sortSeq ?? store.Products[index].sortSeq;
             store.Products[index] = product;
             return Json.Result(true);
         }

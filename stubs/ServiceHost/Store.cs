@@ -140,6 +140,8 @@ namespace ServiceHost
             card.prePaid = point.prePaid;
             card.habitueYn = point.habitueYn;
             card.agencyUserMemo = point.memo;
+            PaymentResultVO paid = PaymentResults.FindLast(r => r.psitnId == point.agencyId && r.userId == point.userId && r.resultCode == "00");
+            card.resentPaidDate = paid == null ? null : paid.frstRegisterPnttm;
 
             List<OrderOrderDetailsVO> orders = OrdersOf(point.agencyId, point.userId);
             card.totalOrderCount = orders.Count;

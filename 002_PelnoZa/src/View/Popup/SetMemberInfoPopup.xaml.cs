@@ -192,7 +192,10 @@ namespace PelnoZa.View.Popup
             Dispatcher.Invoke(() =>
             {
                 member.lastUpdusrId = UserManager.Instance.MemberInfo.userId;
-                member.userId = member.moblphonNo.Replace("-", "");
+                if (windowType == 0)
+                {
+                    member.userId = member.moblphonNo.Replace("-", "");
+                }
                 member.adres = AddresText.Text;
 
                 if (Anniversary.SelectedDate != null)

@@ -540,18 +540,6 @@ namespace PelnoZa.View.UserControls.SubControls
             if (updateTargets.Count == 0)
                 return;
 
-            // The status is set on the order and on all of its items before the server call, so
-            // the objects sent already carry the new status.
-            foreach (OrderOrderDetailsVO target in updateTargets)
-            {
-                target.orderSttus = "CLEANINGDONE";
-
-                foreach (var detail in target.orderDetails)
-                {
-                    detail.prdSttus = "CLEANINGDONE";
-                }
-            }
-
             ChangeOrderStatus(updateTargets, updateItems, "CLEANINGDONE");
         }
 
@@ -602,6 +590,11 @@ namespace PelnoZa.View.UserControls.SubControls
                             foreach (var item in updateItems)
                             {
                                 item.Order.orderSttus = "CLEANINGDONE";
+
+                                foreach (var detail in item.Order.orderDetails)
+                                {
+                                    detail.prdSttus = "CLEANINGDONE";
+                                }
                             }
 
                             ObservCollectionAddRange(ItemsDone, updateItems);
@@ -1986,6 +1979,11 @@ namespace PelnoZa.View.UserControls.SubControls
         private void DoneTab_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             TabControl tabControl = sender as TabControl;
+
+            if (e.Source != tabControl)
+            {
+                return;
+            }
 
             if (tabControl != null)
             {

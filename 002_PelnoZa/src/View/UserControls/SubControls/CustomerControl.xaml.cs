@@ -495,6 +495,7 @@ namespace PelnoZa.View.UserControls.SubControls
                             && UserManager.Instance.DeleteMembers(UserManager.Instance.MemberInfo.userId, memberList)
                             )
                         {
+                            CustomerInfoControl.RemoveBinding();
                             GetAllMembers();
                         }
                     },
@@ -535,6 +536,7 @@ namespace PelnoZa.View.UserControls.SubControls
                             && UserManager.Instance.DeleteMembers(UserManager.Instance.MemberInfo.userId, memberList)
                             )
                         {
+                            CustomerInfoControl.RemoveBinding();
                             GetAllMembers();
                         }
                     }

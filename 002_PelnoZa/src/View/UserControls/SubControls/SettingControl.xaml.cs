@@ -1341,6 +1341,9 @@ namespace PelnoZa.View.UserControls.SubControls
             {
                 MessageBox.Show("삭제 성공");
                 (ProductListView.ItemsSource as ObservableCollection<AgencyProductViewModel>).Remove(model);
+                currentCategory.Category.agencyProducts.Remove(model.Product);
+                GetProducts();
+                GetFavorite();
             }
             else
             {
@@ -1381,11 +1384,13 @@ namespace PelnoZa.View.UserControls.SubControls
                         // The product returned by the server is added to the category's list, so
                         // it shows up again after switching categories.
                         currentCategory.Category.agencyProducts.Add(response);
+                        GetProducts();
+                        GetFavorite();
 
-                        // This view model gets no Up or Down action, unlike the ones built in
-                        // ShowProductList.
                         AgencyProductViewModel model = new AgencyProductViewModel();
                         
+                        model.SetDownAction(Down);
+                        model.SetUpAction(Up);
                         model.SetHabitueAction(SetToFavorite);
                         model.SetRemoveAction(RemoveMe);
                         model.Product = response;
@@ -1507,6 +1512,8 @@ namespace PelnoZa.View.UserControls.SubControls
                     if (check)
                     {
                         MessageBox.Show("즐겨찾기에 추가되었습니다.");
+                        GetProducts();
+                        GetFavorite();
                         if (seleteFav.Equals("Fav"))
                         {
                             prodList.Add(target);
@@ -1546,6 +1553,8 @@ namespace PelnoZa.View.UserControls.SubControls
                     if (check)
                     {
                         MessageBox.Show("즐겨찾기에서 삭제되었습니다.");
+                        GetProducts();
+                        GetFavorite();
                         if (seleteFav.Equals("Fav"))
                         {
                             prodList.Remove(target);
