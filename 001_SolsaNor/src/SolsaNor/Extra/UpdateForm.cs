@@ -168,6 +168,7 @@ namespace SolsaNor.Extra
                                     fileStream.Close();
 
                                     this.Invoke(new Action(() => { DownloadComplete(false, updateSet.TargetDirectory, listInfo, actionMethod); }));
+                                    if (worker.CancellationPending) return;
 
                                     this.Invoke(new Action(() => { ProgressCountLabel.Text = string.Format("{0}/{1}", progressCount++, fileCount); }));
                                 }
@@ -213,7 +214,7 @@ namespace SolsaNor.Extra
                 }
                 else if (fileaction == "PROCESS")
                 {
-                    Process[] proc = Process.GetProcessesByName(model.FileName);
+                    Process[] proc = Process.GetProcessesByName(Path.GetFileNameWithoutExtension(model.FileName));
                     foreach (var item in proc)
                     {
                         item.Kill();
@@ -269,8 +270,12 @@ namespace SolsaNor.Extra
                 }
 
                 string beforeMove = String.Format("{0}\\{1}", this.backupDir.FullName, model.FileName);
+                for (int i = 1; File.Exists(beforeMove); i++)
+                {
+                    beforeMove = String.Format("{0}\\{1}.{2}", this.backupDir.FullName, model.FileName, i);
+                }
 
-                if (isExistedFile && !File.Exists(beforeMove))
+                if (isExistedFile && !backupList.ContainsValue(targetFileName))
                 {
                     File.Copy(targetFileName, beforeMove);
                     backupList.Add(beforeMove, targetFileName);
