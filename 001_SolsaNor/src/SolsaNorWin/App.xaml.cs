@@ -114,7 +114,7 @@ namespace SolsaNorWin
                 {
 
 
-                    if (!UpdaterLib.Properties.Settings.Default.AutoUpgrade)
+                    if (UpdaterLib.Properties.Settings.Default.AutoUpgrade)
                     {
                         DirectoryInfo tempDir, backupDir;
                         CreateTempFolder(latestVersion, out tempDir, out backupDir);
