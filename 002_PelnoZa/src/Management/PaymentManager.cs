@@ -488,9 +488,9 @@ namespace PelnoZa.Management
             if (Instance.TotalPaymentProcess(payment) == true)
             {
                 order.orderYN = "Y";
-                // totamt is reduced by the amount just settled, not by earlier payments. This
-                // assumes unpayTotamt is derived once per payment.
-                order.unpayTotamt = order.totamt - totalAmt;
+                // The amount just settled is taken off what is still unpaid, so earlier payments
+                // stay counted.
+                order.unpayTotamt = order.unpayTotamt - totalAmt;
                 return true;
             }
             else
