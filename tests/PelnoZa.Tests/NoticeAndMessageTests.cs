@@ -54,6 +54,7 @@ namespace PelnoZa.Tests
                 Assert.NotEmpty(ProductManager.LastError);
                 Assert.Equal(0, BoardManager.Instance.GetNoticeListCount());
                 Assert.False(SmsManager.Instance.SendSMS("01012345678", "01011112222", "x"));
+                Assert.False(PushManager.Instance.SendPush("01011112222", "x", PushManager.TYPE_CLEANING_DONE));
             });
         }
     }

@@ -40,9 +40,14 @@ namespace PelnoZa.Management {
             // recent request.
             LastError = response.ErrorMessage;
 
-            var poJsonData = new JsonDeserializer().Deserialize<PhpJsonData>(response);
+            PhpJsonData poJsonData;
+            try {
+                poJsonData = new JsonDeserializer().Deserialize<PhpJsonData>(response);
+            } catch (System.Exception) {
+                return false;
+            }
             // A result of 0 counts as sent. Any other value counts as a failure.
-            if(poJsonData.result == 0) {
+            if(poJsonData != null && poJsonData.result == 0) {
                 return true;
             }
             return false;
