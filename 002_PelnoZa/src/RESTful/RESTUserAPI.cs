@@ -234,10 +234,10 @@ namespace PelnoZa.RESTful
 		public static RestRequest UpdateAgencyMember(AgencyMemberVO agency)
 		{
             RestRequest request = new RestRequest("agency/update", Method.POST);
-            // This pattern uses "hh", a 12-hour clock, with an ISO "T" and offset; 13:43 is
-            // written as "01:43", so afternoon times lose their half of the day. It differs from
+            // This pattern uses "HH", a 24-hour clock, with an ISO "T" and offset; 13:43 is
+            // written as "13:43". It differs from
             // the pattern used by most calls.
-            request.DateFormat = "yyyy-MM-dd'T'hh:mm:ss%K";
+            request.DateFormat = "yyyy-MM-dd'T'HH:mm:ss%K";
             request.AddJsonBody(agency);
 			return request;
 		}
@@ -251,8 +251,8 @@ namespace PelnoZa.RESTful
 		public static RestRequest UpdateAgencyAmountSetting(AgencyMemberVO agency)
 		{
 			RestRequest request = new RestRequest("agency/setting/amount", Method.POST);
-			// Same 12-hour ISO pattern as UpdateAgencyMember; dates in the amount settings use it.
-			request.DateFormat = "yyyy-MM-dd'T'hh:mm:ss%K";
+			// Same 24-hour ISO pattern as UpdateAgencyMember; dates in the amount settings use it.
+			request.DateFormat = "yyyy-MM-dd'T'HH:mm:ss%K";
 			request.AddJsonBody(agency);
 			return request;
 		}
@@ -261,7 +261,7 @@ namespace PelnoZa.RESTful
 		public static RestRequest selectPointInfo(int agencyId, string userId)
 		{
 			RestRequest request = new RestRequest(String.Format("agency/{0}/member/{1}/point", agencyId, userId), Method.GET);
-			request.DateFormat = "yyyy-MM-dd'T'hh:mm:ss%K";
+			request.DateFormat = "yyyy-MM-dd'T'HH:mm:ss%K";
 			return request;
 		}
 
