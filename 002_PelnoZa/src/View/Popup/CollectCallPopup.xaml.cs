@@ -143,10 +143,12 @@ namespace PelnoZa.View.Popup
             SetMemberInfoPopup_new setMemberInfoPopup = new SetMemberInfoPopup_new(SetMemberInfoPopup_new.SetType.INSERT, member);
             // Owning the dialog by this window keeps it centered above and modal to it.
             setMemberInfoPopup.Owner = (Window)Window.GetWindow((DependencyObject)this);
-            setMemberInfoPopup.ShowDialog();
+            if (setMemberInfoPopup.ShowDialog() != true)
+            {
+                return;
+            }
             List<MemberVO> list = new List<MemberVO>();
-            // The list is replaced with whatever member the dialog holds, even if it was
-            // cancelled.
+            // The list is replaced with the member the dialog holds once it was confirmed.
             list.Add(setMemberInfoPopup.member);
             this.MemberList.ItemsSource = (IEnumerable)list;
         }
