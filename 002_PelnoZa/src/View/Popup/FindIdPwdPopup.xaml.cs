@@ -63,8 +63,11 @@ namespace PelnoZa.View.Popup
             }
             else
             {
-                // The Yes or No answer is not read; the window closes with true either way.
-                MessageBox.Show("암호를 초기화 하시겠습니까?", "확인", MessageBoxButton.YesNo);
+                // Only a Yes answer closes the window with true; No keeps it open.
+                if (MessageBox.Show("암호를 초기화 하시겠습니까?", "확인", MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+                {
+                    return;
+                }
             }
 
             this.DialogResult = true;
