@@ -23,7 +23,7 @@ namespace PelnoZa.View.Popup
 
         private AgencyProductVO agencyProduct;
         /// <summary>
-        /// A single detail object per control; every add hands out this same instance.
+        /// The detail object being edited; each add hands it out and starts a fresh one.
         /// </summary>
         protected OrderDetailVO orderDetail = new OrderDetailVO();
 
@@ -58,11 +58,20 @@ namespace PelnoZa.View.Popup
             {
                 this.OnOrderDetailCreated(this.orderDetail);
             }
+            this.orderDetail = new OrderDetailVO();
+            this.Init();
+            if (this.ItemColorPicker.SelectedColor.HasValue)
+                this.orderDetail.prdColor = this.ItemColorPicker.SelectedColor.Value.ToString();
         }
 
         private void ItemColorPicker_SelectedColorChanged(object sender, RoutedPropertyChangedEventArgs<System.Nullable<System.Windows.Media.Color>> e)
         {
-            // Assumes a colour is selected; a cleared picker gives a null value here.
+            // A cleared picker gives a null value here.
+            if (!this.ItemColorPicker.SelectedColor.HasValue)
+            {
+                this.orderDetail.prdColor = null;
+                return;
+            }
             System.Windows.Media.Color color = this.ItemColorPicker.SelectedColor.Value;
             // Stored as the colour's text form, e.g. #FFFF0000 for opaque red.
             this.orderDetail.prdColor = color.ToString();
