@@ -239,7 +239,7 @@ namespace PelnoZa.View.Popup {
                         data += string.Format("{0}", " ".PadLeft(11));
                         data += detail.repair;
                         var repairLen = Encoding.Default.GetByteCount(detail.repair);
-                        data += string.Format("{0}", " ".PadLeft(23 - repairLen));
+                        data += string.Format("{0}", " ".PadLeft(Math.Max(0, 23 - repairLen)));
                         data += string.Format("{0:#,##0}", (order.purchaseType == "AS" ? 0 : detail.repairAmount)).PadLeft(8);
                         data += "\n";
                     }
@@ -272,8 +272,8 @@ namespace PelnoZa.View.Popup {
                         string storeMemo = detail.userMemo;
                         int repairLen = CommUtil.kor.GetByteCount(storeMemo);
                         // The customer memo is right-aligned to byte column 28. A memo longer than
-                        // 28 bytes makes PadLeft throw.
-                        data += string.Format("{0}", " ".PadLeft(28 - repairLen));
+                        // 28 bytes is printed without alignment padding.
+                        data += string.Format("{0}", " ".PadLeft(Math.Max(0, 28 - repairLen)));
                         data += detail.userMemo;
                         data += "\n";
                     }
