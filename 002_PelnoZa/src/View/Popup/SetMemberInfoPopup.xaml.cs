@@ -238,7 +238,7 @@ namespace PelnoZa.View.Popup
                             // The shifts and multiply run in int arithmetic and can wrap, so the
                             // result may be negative; the string only needs to be unpredictable,
                             // not a usable value. Shift counts come from 1..9.
-                            member.password = (SecureNext(1, 999999999) << SecureNext(1, 10) * SecureNext(1, 99999999) << SecureNext(1, 10)).ToString();
+                            member.password = ((SecureNext(1, 999999999) << SecureNext(1, 10)) * (SecureNext(1, 99999999) << SecureNext(1, 10))).ToString();
                             member.pushYn = "N";
                             member.grade = 0;
                         }
