@@ -127,9 +127,10 @@ namespace PelnoZa.View.Popup
         {
             // Clears amounts of zero or less, or of 100,000,000 and more, keeping the value within
             // int and a sane range.
+            int parsedMoney;
             if (!string.IsNullOrWhiteSpace(SetMoney.Text))
             {
-                if (SetMoney.Text.Equals(",") || int.Parse(SetMoney.Text.Replace(",", "")) <= 0 || (int.Parse(SetMoney.Text.Replace(",", "")) >= 100000000))
+                if (SetMoney.Text.Equals(",") || !int.TryParse(SetMoney.Text.Replace(",", ""), out parsedMoney) || parsedMoney <= 0 || parsedMoney >= 100000000)
                 {
                     SetMoney.Text = "";
                     member.afterPrePaid = member.prePaid - member.unPaid;
@@ -164,7 +165,7 @@ namespace PelnoZa.View.Popup
             {
                 // The charge must more than cover the unpaid amount; a result of exactly zero is
                 // also refused.
-                if (member.afterPrePaid <= 0)
+                if (int.Parse(SetMoney.Text.Replace(",", "")) - member.unPaid <= 0)
                 {
                     MessageBox.Show("미수금 보다 충전하는 금액이 많아야합니다.");
                     return;
@@ -174,6 +175,12 @@ namespace PelnoZa.View.Popup
                 {
                     if (member.unPaid > 0)
                     {
+                        if (this.payUnPaidList == null)
+                        {
+                            MessageBox.Show("미수금 내역을 불러오는 중입니다. 잠시 후 다시 시도하세요.");
+                            return;
+                        }
+
                         this.isUnPaid = true;
                         // Part of the charge settles the dues; only the remainder is credited,
                         // e.g. 10,000 - 3,000 = 7,000.
