@@ -166,9 +166,9 @@ namespace PelnoZa.View.UserControls.SubControls
                 // throw.
                 if (member.Member.anniversary.Month == (int)Ann_Month_combo.SelectedItem)
                 {
-                    // Builds new view models around the same MemberVO, so checkbox state here is
-                    // separate from the All tab while field edits are shared.
-                    MemberViewModel viewModelMember = new MemberViewModel();
+                    // Reuses the view model from items, so checkbox state and field edits here are
+                    // shared with the All tab.
+                    MemberViewModel viewModelMember = member;
                     viewModelMember.IsChecked = false;
                     viewModelMember.IsMyMember = true;
                     viewModelMember.Member = member.Member;
@@ -1632,8 +1632,8 @@ namespace PelnoZa.View.UserControls.SubControls
             CheckboxCount.CheckItems = 0;
         }
         /// <summary>
-        /// Unchecks only items and the unpaid list; the anniversary tab's own view models keep
-        /// their checks.
+        /// Unchecks only items and the unpaid list; the other member tabs share the view models
+        /// of items.
         /// </summary>
         private void CleanCheckedItem()
         {
