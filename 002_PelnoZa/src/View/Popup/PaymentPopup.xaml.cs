@@ -243,7 +243,7 @@ namespace PelnoZa.View.Popup
                         int repairKor = CommUtil.kor.GetByteCount(product.repair);
                         // Pads so the amount lands in the last 8 columns of the 42-column line (6
                         // + 28 + 8).
-                        receiptMsg += string.Format("{0}", " ".PadLeft(28 - repairKor));
+                        receiptMsg += string.Format("{0}", " ".PadLeft(Math.Max(0, 28 - repairKor)));
                         receiptMsg += string.Format("{0:#,##0}", (product.repairAmount)).PadLeft(8);
                     }
 
@@ -275,7 +275,7 @@ namespace PelnoZa.View.Popup
                         receiptMsg += "\n";
                         string userMemo = product.userMemo;
                         int userMemoKor = CommUtil.kor.GetByteCount(userMemo);
-                        receiptMsg += string.Format("{0}", " ".PadLeft(28 - userMemoKor));
+                        receiptMsg += string.Format("{0}", " ".PadLeft(Math.Max(0, 28 - userMemoKor)));
                         receiptMsg += product.userMemo;
                     }
                     receiptMsg += "\n------------------------------------------\n";
