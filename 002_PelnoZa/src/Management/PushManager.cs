@@ -15,7 +15,7 @@ namespace PelnoZa.Management {
 
         public static string LastError;
 
-        static PushManager smsManager = null;
+        static PushManager pushManager = null;
 
         /// <summary>
         /// Lazily creates one shared instance. The null check has no lock, so two threads racing on
@@ -25,16 +25,16 @@ namespace PelnoZa.Management {
 
             get {
 
-                if (smsManager == null) {
-                    smsManager = new PushManager();
+                if (pushManager == null) {
+                    pushManager = new PushManager();
                 }
-                return smsManager;
+                return pushManager;
             }
         }
 
         public bool SendPush(string userId, string message, string messageType) {
-            RestRequest smsRequest = RESTful.RESTPushAPI.SendPush(userId, message, messageType);
-            IRestResponse response = GetClient(RESTful.RESTUrls.PHP_REST_URL_BASE).Execute(smsRequest);
+            RestRequest pushRequest = RESTful.RESTPushAPI.SendPush(userId, message, messageType);
+            IRestResponse response = GetClient(RESTful.RESTUrls.PHP_REST_URL_BASE).Execute(pushRequest);
 
             // Overwritten by every call, including successful ones, so it only describes the most
             // recent request.
