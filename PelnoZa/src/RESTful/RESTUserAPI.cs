@@ -235,8 +235,7 @@ namespace PelnoZa.RESTful
 		{
             RestRequest request = new RestRequest("agency/update", Method.POST);
             // This pattern uses "HH", a 24-hour clock, with an ISO "T" and offset; 13:43 is
-            // written as "13:43". It differs from
-            // the pattern used by most calls.
+            // written as "13:43". It differs from the pattern used by most calls.
             request.DateFormat = "yyyy-MM-dd'T'HH:mm:ss%K";
             request.AddJsonBody(agency);
 			return request;

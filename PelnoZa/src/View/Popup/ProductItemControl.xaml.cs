@@ -61,7 +61,9 @@ namespace PelnoZa.View.Popup
             this.orderDetail = new OrderDetailVO();
             this.Init();
             if (this.ItemColorPicker.SelectedColor.HasValue)
+            {
                 this.orderDetail.prdColor = this.ItemColorPicker.SelectedColor.Value.ToString();
+            }
         }
 
         private void ItemColorPicker_SelectedColorChanged(object sender, RoutedPropertyChangedEventArgs<System.Nullable<System.Windows.Media.Color>> e)
