@@ -206,7 +206,15 @@ namespace PelnoZa.View.Popup
                     MemberVO member = new MemberVO();
                     member.userId = v.MobilePhoneNo.Replace("-", "");
                     member.userNm = v.Name;
-                    member.password = member.userId;
+                    // Imported customers are not app members: as for a non-app customer in the
+                    // register window, the password only needs to be unguessable, so it is random
+                    // and not the phone number.
+                    byte[] secret = new byte[16];
+                    using (System.Security.Cryptography.RandomNumberGenerator rng = System.Security.Cryptography.RandomNumberGenerator.Create())
+                    {
+                        rng.GetBytes(secret);
+                    }
+                    member.password = Convert.ToBase64String(secret);
                     member.pushYn = "Y";
                     member.smsYn = "Y";
                     member.moblphonNo = v.MobilePhoneNo;
