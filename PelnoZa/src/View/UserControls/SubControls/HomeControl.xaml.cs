@@ -1073,9 +1073,9 @@ namespace PelnoZa.View.UserControls.SubControls
                 }
             }
 
-            // The selected row is used only when nothing checked qualified. It is added without
-            // checking orderYN.
-            if ( targetList.Count == 0 && CollectList.SelectedItem != null)
+            // The selected row is used only when nothing checked qualified, and only when it has
+            // an order, as checked rows must.
+            if ( targetList.Count == 0 && CollectList.SelectedItem != null && (CollectList.SelectedItem as OrderOrderDetailsViewModel).Order.orderYN == "Y" )
             {
                 targetList.Add((CollectList.SelectedItem as OrderOrderDetailsViewModel).Order);
             }
@@ -1599,9 +1599,8 @@ namespace PelnoZa.View.UserControls.SubControls
             {
                 if( MessageBoxResult.Yes == MessageBox.Show("선택한 세부 주문을 삭제하시겠습니까?", "확인", MessageBoxButton.YesNo) )
                 {
-                    // The parent order is taken from the cleaning list's selection, whichever list
-                    // showed the details.
-                    var selectedOrder = this.MemberOrderList.SelectedItem as OrderOrderDetailsViewModel;
+                    // The parent order is the one whose details are shown (selectedOrder), whichever
+                    // list showed them.
                     if( OrderManager.Instance.DeleteOrderDetail(selectedOrder.Order.agencyId, selectedOrder.Order.sn, orderDetail.OrderDetail) )
                     {
                         MessageBox.Show("삭제 성공");
