@@ -135,15 +135,18 @@ namespace PelnoZa.View.Popup
         /// </summary>
         private void PayButton_Click(object sender, RoutedEventArgs e)
         {
-            // Cash is recorded without waiting for the payment popup's result, and that popup is
-            // shown only when a receipt is wanted. Card records only when the popup returns true.
+            // For cash the payment popup is shown only when a receipt is wanted, and cancelling it
+            // records nothing. Card records only when the popup returns true.
             if (metaInfo.IsCash)
             {
                 if (metaInfo.IsReceiptPrint)
                 {
                     PaymentPopupForUnpaidPay popup = new PaymentPopupForUnpaidPay(metaInfo.PayUnpayTotalAmount, metaInfo.IsCard ? "CARD" : "CASH", member);
                     popup.Owner = this;
-                    popup.ShowDialog();
+                    if (popup.ShowDialog() != true)
+                    {
+                        return;
+                    }
                 }
 
                 DoUnpayPay();

@@ -270,14 +270,18 @@ namespace PelnoZa.View.Popup
             }
 
             // For cash, the payment dialog only opens when a receipt is requested; otherwise
-            // payments are recorded with no result object.
+            // payments are recorded with no result object. Cancelling that dialog records nothing
+            // and leaves this window open, as for card.
             if (metaInfo.IsCash)
             {
                 if (this.metaInfo.IsReceiptPrint)
                 {
                     PaymentPopupForUnpaidPay popup = new PaymentPopupForUnpaidPay(this.metaInfo.PayScheduleAmountView, this.metaInfo.IsCard ? "CARD" : "CASH", this.member);
                     popup.Owner = this;
-                    popup.ShowDialog();
+                    if (popup.ShowDialog() != true)
+                    {
+                        return;
+                    }
                     this.vo = popup.vo;
                 }
 
