@@ -1194,6 +1194,7 @@ namespace PelnoZa.View.UserControls.SubControls
 
             popup = new AddOrderPopup(vo.Order, false, false, false, true, false);
             popup.Owner = Window.GetWindow(this);
+            popup.ShowDialog();
             SearchData();
             SetSelectedOrder(popup.orderSn);
 
