@@ -175,8 +175,8 @@ namespace PelnoZa.View.UserControls.SubControls
                     Day_combo.Items.Add(i);
                 }
 
-                // Tries to reselect today's day number in the new day list.
-                Day_combo.SelectedValue = DateTime.Now.Day;
+                // Reselects today's day number, or the month's last day when it has fewer days.
+                Day_combo.SelectedValue = Math.Min(DateTime.Now.Day, Day_combo.Items.Count);
             }
         }
 
@@ -424,11 +424,11 @@ namespace PelnoZa.View.UserControls.SubControls
                     item.MoneyBook = moneybook;
                     item.SetDeleteAction(DeleteMe);
                     item.IsChecked = false;
-                    // The "----" entry in the cost-type filter means no filter, and every item is
-                    // kept. Otherwise only items whose costType equals the selected text are
-                    // listed and summed.
+                    // The "----" entry in the cost-type filter, or no entry while the cost types
+                    // are still loading, means no filter, and every item is kept. Otherwise only
+                    // items whose costType equals the selected text are listed and summed.
                     if (item.MoneyBook.costType.Equals(CostType_Select_combo.SelectedValue) 
-                        || CostType_Select_combo.SelectedValue.Equals("----"))
+                        || (CostType_Select_combo.SelectedValue ?? "----").Equals("----"))
                     {
                         allitems.Add(item);
                         amountInfo.NowMonthExpenseAmount += item.MoneyBook.amount;
