@@ -422,10 +422,10 @@ namespace PelnoZa.View.UserControls.SubControls
 
         private void AutoStartCheckBox_Checked(object sender, RoutedEventArgs e)
         {
-            // The program is registered under HKLM Run, which needs write access to HKLM. The path
-            // is built from the current directory, so it depends on where the program was started.
-            Microsoft.Win32.RegistryKey run = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
-            run.SetValue("SolsaNor", string.Format("{0}\\SolsaNor.exe", Environment.CurrentDirectory));
+            // The program is registered under the user's own Run key, which needs no administrator
+            // rights, with the launcher's path in the folder the program runs from.
+            Microsoft.Win32.RegistryKey run = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
+            run.SetValue("SolsaNor", System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SolsaNor.exe"));
             run.Close();
 
             Settings.Default.IsAutoStart = true;
@@ -434,7 +434,7 @@ namespace PelnoZa.View.UserControls.SubControls
 
         private void AutoStartCheckBox_Unchecked(object sender, RoutedEventArgs e)
         {
-            Microsoft.Win32.RegistryKey run = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
+            Microsoft.Win32.RegistryKey run = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
             // DeleteValue throws if the value is missing.
             run.DeleteValue("SolsaNor");
             run.Close();
@@ -753,8 +753,10 @@ namespace PelnoZa.View.UserControls.SubControls
                 }
 
                 // The amounts are copied into MemberInfo only when the server accepts them. On a
-                // rejection the dummy keeps its edits and MemberInfo keeps the old values.
-                if (UserManager.Instance.UpdateAgencyAmountSetting(dummyAgencyInfo))
+                // rejection the dummy keeps its edits, MemberInfo keeps the old values and the
+                // failure is shown.
+                var amountSaved = UserManager.Instance.UpdateAgencyAmountSetting(dummyAgencyInfo);
+                if (amountSaved)
                 {
                     UserManager.Instance.MemberInfo.minAmt = dummyAgencyInfo.minAmt;
                     UserManager.Instance.MemberInfo.deliverAddAmt = dummyAgencyInfo.deliverAddAmt;
@@ -764,7 +766,7 @@ namespace PelnoZa.View.UserControls.SubControls
                 }
 
                 Settings.Default.Save();
-                MessageBox.Show("저장 성공");
+                MessageBox.Show(amountSaved ? "저장 성공" : "저장 실패 : " + UserManager.LastError);
             }
             catch (Exception ex)
             {
@@ -1428,6 +1430,7 @@ namespace PelnoZa.View.UserControls.SubControls
             {
                 // 팝업으로 실행 되므로 온전한 업체 정보를 받기 위해 다시 업체 정보를 조회 함.
                 UserManager.Instance.MemberInfo = UserManager.Instance.GetAgencyInfo(UserManager.Instance.MemberInfo.userId);
+                BaseInfoPanel.DataContext = UserManager.Instance.MemberInfo;
             }
         }
 
