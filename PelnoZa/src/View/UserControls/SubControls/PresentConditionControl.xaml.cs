@@ -1119,11 +1119,14 @@ namespace PelnoZa.View.UserControls.SubControls
                             // same instance is listed in salesitems, so the value persists there
                             // too.
                             order.Order.orderTotamt = order.Order.totamt.Value + order.Order.totAddpc.Value;
-                            // These read the first detail without a count check. An order with no
-                            // details on the chosen day would throw here.
-                            order.Order.cardPrice = order.Order.orderDetails[0].cardPrice;
-                            order.Order.cashPrice = order.Order.orderDetails[0].cashPrice;
-                            order.Order.prePaidPrice = order.Order.orderDetails[0].prePaidPrice;
+                            // The takings are read off the first detail; an order with no details
+                            // keeps its own.
+                            if (order.Order.orderDetails?.Count > 0)
+                            {
+                                order.Order.cardPrice = order.Order.orderDetails[0].cardPrice;
+                                order.Order.cashPrice = order.Order.orderDetails[0].cashPrice;
+                                order.Order.prePaidPrice = order.Order.orderDetails[0].prePaidPrice;
+                            }
                             order.SetShowMemoAction(ShowMemo);
                             salesDetailitems.Add(order);
                         }
