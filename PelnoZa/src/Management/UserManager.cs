@@ -145,9 +145,8 @@ namespace PelnoZa.Management
 
 
         /// <summary>
-        /// The request is built before the dashes are stripped. Whatever the request builder took
-        /// from member therefore carries the userId as passed in. The caller's object is then
-        /// changed in place.
+        /// The dashes are stripped from the caller's object in place. The JSON body is serialised
+        /// when the request is executed, so the server gets the userId without them.
         /// </summary>
         public bool AddMember(MemberVO member,int agencyId)
         {
